@@ -1,0 +1,112 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+
+namespace Windows
+{
+    /// <summary>
+    /// Interaction logic for InComingCall.xaml
+    /// </summary>
+    public partial class InComingCall
+    {
+        DispatcherTimer updateBranchTimer = null;
+        private int Time;
+        public InComingCall(string inCamTx, int time)
+        {
+            try
+            {
+                InitializeComponent();
+                this.Show();
+                this.Time = time;
+                this.Topmost = true;
+                this.TxIn.Text = inCamTx;
+                var size = MeasureString(inCamTx, TxIn);
+                if (size.Width > 300)
+                {
+                    this.Width = size.Width + 50;
+                    Window_Loaded(this, new RoutedEventArgs());
+                }
+                bBTTemplate_Click(new object(), new EventArgs());
+
+                var curDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                x.Source = new System.Windows.Controls.Image { Source = new BitmapImage(new Uri(curDir + "\\Items\\x.jpg")) }.Source;
+            }
+            catch (Exception e)
+            {
+                System.Windows.MessageBox.Show(e.Message);
+            }
+
+        }
+        private Size MeasureString(string candidate, System.Windows.Controls.TextBlock textBlock)
+        {
+            var formattedText = new FormattedText(
+                candidate,
+                CultureInfo.CurrentUICulture,
+                System.Windows.FlowDirection.LeftToRight,
+                new Typeface(textBlock.FontFamily, textBlock.FontStyle, textBlock.FontWeight, textBlock.FontStretch),
+                textBlock.FontSize,
+                Brushes.Black);
+
+            return new Size(formattedText.Width, formattedText.Height);
+        }
+        void bBTTemplate_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                updateBranchTimer = new DispatcherTimer();
+                updateBranchTimer.Tick += new EventHandler(update_Timer_Tick);
+                updateBranchTimer.Interval = TimeSpan.FromSeconds(Time);
+                updateBranchTimer.Start();
+            }
+
+            catch (Exception x)
+            {
+                System.Windows.MessageBox.Show(x.Message);
+            }
+        }
+        void update_Timer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                updateBranchTimer.Stop();
+                updateBranchTimer = null;
+                this.Close();
+            }
+            catch (Exception x)
+            {
+                System.Windows.MessageBox.Show(x.Message);
+            }
+        }
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (CultureInfo.InstalledUICulture.Name == "he-IL")
+                {
+                    this.Left = 10;
+                }
+                else
+                {
+                    this.Left = Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea.Width - this.Width;
+                }
+                this.Top = Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea.Height - this.Height;
+            }
+            catch (Exception x)
+            {
+                System.Windows.MessageBox.Show(x.Message);
+            }
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Remoting;
+using System.Windows.Threading;
+namespace Windows
+{
+    class Proces
+    {
+
+
+        
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace Windows.UserControls
+{
+    class colmn
+    {
+    }
+}

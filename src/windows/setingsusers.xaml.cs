@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+
+
+namespace Windows.windows
+{
+    public partial class SettingsUsers : Window {
+        public SettingsUsers() {
+
+            this.InitializeComponent();
+            Dictionary<string,object> pagesDic= new Dictionary<string,object>();
+            // Only the first page with a given name is kept, because the dictionary keys must be
+            // unique.
+            foreach (var page in @global.Global.pages)
+                if (pagesDic.Where(x => x.Key == page.Name).Count() <= 0)
+                    pagesDic.Add(page.Name, page.Id);
+            glbalPages.ItemsSource = pagesDic;
+            setPrivileges();
+            List<string> list = new List<string>();
+            list.Add("הודעה");
+            list.Add("שאלון");
+            kind.ItemsSource = list;
+        }
+        public ICollectionView DataGridCollection { get; set; }       
+
+        private void dataGrid1_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e) {
+
+        }
+
+
+        public void setPrivileges() {
+
+            // The grid gets its own collection, so adding or removing rows does not change
+            // Global.privileges directly.
+            @global.Privileges test = new @global.Privileges();
+            foreach (var player in @global.Global.privileges)
+                test.Add(player);
+            this.DataGridCollection = CollectionViewSource.GetDefaultView(test);
+            this.dataGrid1.ItemsSource = DataGridCollection;
+        }
+
+        private void Enable_Edit(object sender, RoutedEventArgs e) {
+
+        }
+
+        private void dataGrid1_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e) {
+
+            if (e.EditAction == DataGridEditAction.Commit) {
+                @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+                // A row whose Id is not in the global list is new. An entirely empty new row is
+                // ignored.
+                if (!@global.Global.privileges.Any(x => x.Id == selectedPrivilege.Id))
+                {
+                    if (selectedPrivilege.User == null & selectedPrivilege.Pass == null & selectedPrivilege.Extensions == null)
+                        return;
+                    else
+                    {
+                        @global.Global.df.insertPrivilege(selectedPrivilege);
+                        // After each write, the global list is reloaded from the database so it
+                        // matches the stored rows.
+                        @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
+                        // The grid is rebuilt so the new row shows the values the database now
+                        // holds for it.
+                        setPrivileges();
+                    }
+                   
+                }
+                else
+                {
+                    @global.Global.df.updatePrivilege(selectedPrivilege);
+                    @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
+                }
+
+            }
+        }
+
+
+
+        private void DriversDataGrid_PreviewDeleteCommandHandler(object sender, ExecutedRoutedEventArgs e)
+        {
+            try
+            {
+                if (e.Command == DataGrid.DeleteCommand)
+                {
+                    @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+                    // Answering No sets Handled, which cancels the grid's row delete.
+                    if (MessageBox.Show("האם אתה בטוח שברצונך למחוק משתמש  " + selectedPrivilege.User + " ?", "מחיקת משתמש", MessageBoxButton.YesNo) != MessageBoxResult.No)
+                    {
+                        @global.Global.df.DeletePrivilege(selectedPrivilege.Id);
+                        // The row is removed from the global list by hand because the grid works
+                        // on its own collection.
+                        @global.Global.privileges.RemoveAll(x => x.Id == selectedPrivilege.Id);
+
+                    }
+                    else
+                        e.Handled = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+
+        {
+        }
+
+        private void OnChecked(object sender, RoutedEventArgs e)
+        {
+            // This handler uses the selected row, not necessarily the row holding the clicked
+            // checkbox.
+            @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+                @global.Global.df.updatePrivilege(selectedPrivilege);
+                @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
+               
+
+            
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            // An edit that is still pending on the selected row is saved on close.
+            @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+            if (selectedPrivilege != null)
+            {
+                @global.Global.df.updatePrivilege(selectedPrivilege);
+                @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
+            }
+        }
+    }
+	
+}
