@@ -1,0 +1,2 @@
+-- The time clock's tables in the PBX's database "timeclock" (df.createTimeClock() creates the database,
+-- Global.createTables("timeclock") these tables), separated by semicolons.

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using WpfApplication3.@global;
+
+namespace @global
+{
+    /// <summary>
+    /// The program's shared state: the data layer, the settings and every list the screens read.
+    /// Each part of the program keeps its lists and loaders in a file Global.*.cs beside this one.
+    /// </summary>
+    public static partial class Global
+    {
+        public static DatabaseFunctions df;
+        public static SetupDitales setupDetails = new SetupDitales();
+        public static List<User> users = new List<User>();
+        public static List<Que> ques = new List<Que>();
+
+        /// <summary>Loads every list that the screens read after connect and login.</summary>
+        public static void getData()
+        {
+            users = User.ConvertFromTblToque(df.GetExtension());
+            ques = Que.ConvertFromTblToque(df.Getques());
+            // each part's lists
+        }
+
+        /// <summary>
+        /// Creates the program's tables in a database of the PBX ("asterisk" or "timeclock") from the
+        /// schema shipped in Sql\{db}.sql; the statements are separated by ";" and create only what is missing.
+        /// </summary>
+        public static void createTables(string db)
+        {
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Windows.Sql." + db + ".sql"))
+            using (StreamReader reader = new StreamReader(stream))
+            {
+                foreach (string statement in reader.ReadToEnd().Split(';'))
+                {
+                    if (statement.Trim() != "")
+                        df.ExecutePbxSchema(statement);
+                }
+            }
+        }
+    }
+}
