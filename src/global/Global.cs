@@ -14,6 +14,12 @@ namespace @global
     {
         public static DatabaseFunctions df;
         public static SetupDitales setupDetails = new SetupDitales();
+        public static Privilege currentPrivilege = new Privilege();
+        public static List<Privilege> privileges = new List<Privilege>();
+        public static CampnyDitales campnyDitalesGlobal = new CampnyDitales();
+        public static ServerAccess curentPorts = new ServerAccess { Ami = "5038", Ssh = "22" };
+        public static ServerAccess curentUsers = new ServerAccess();
+        public static ServerAccess curentPaswords = new ServerAccess();
         public static List<User> users = new List<User>();
         public static List<Que> ques = new List<Que>();
 
