@@ -159,7 +159,7 @@ namespace Windows
                 selectedChange(sender, e);
         }
 
-        private void SelectNodes()
+        public void SelectNodes()
         {
             foreach (var keyValue in SelectedItems)
             {
