@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using extensiondialer;
 using global;
 using WpfApplication3.global;
 using System.ComponentModel;

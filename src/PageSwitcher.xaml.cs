@@ -15,9 +15,7 @@ using System.Windows.Controls;
 using Asterisk.NET.Manager;
 using Asterisk.NET.Manager.Event;
 using WpfApplication3;
-using Windows.ServiceHost;
 using WPF_Media_Player;
-using ExtensionDialer1;
 using ExtensionDialer;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -34,7 +32,6 @@ using static Windows.ServiceReference1.Service1Client;
 using Windows.ServiceReference1;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using Windows.Controls;
 
 namespace Windows
 {

@@ -15,7 +15,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
-using Dialer;
 using ClosedXML.Excel;
 using System.Text;
 using Xceed.Wpf.Toolkit;
@@ -299,21 +298,21 @@ namespace Windows
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Src;
                         // The cell is set to text after the value so phone numbers keep leading
                         // zeros and are not turned into numbers.
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLCellValues.Text);
+                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.SrcName;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Dst;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLCellValues.Text);
+                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.Date;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.TimeOfDay.ToString();
                         worksheet.Cell(Column(++columnCount) + pos).Value = Actions.Convert(temp.BilSec);
                         worksheet.Cell(Column(++columnCount) + pos).Value = Actions.Convert(temp.DurationTillAns);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.ExtsNotAns;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLCellValues.Text);
+                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Answer;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Outbound_cnum;//cid
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLCellValues.Text);
+                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Did;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLCellValues.Text);
+                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Que != null ? temp.Que.Name : "";
                         pos++;
                     }

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using @global;
 using WpfApplication3.global;
-using WpfApplication3.Classes;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Office.Interop.Excel;
@@ -507,7 +506,7 @@ namespace Windows
         {
             try
             {
-                if (e.Command == Microsoft.Windows.Controls.DataGrid.DeleteCommand)
+                if (e.Command == System.Windows.Controls.DataGrid.DeleteCommand)
                 {
                     if (MessageBox.Show("האם אתה בטוח שברצונך למחוק איש קשר " + selctedPhonRecord.Firstname + " " + selctedPhonRecord.Lastname + "?",
                   "נא ודא", MessageBoxButton.YesNo) != MessageBoxResult.No)

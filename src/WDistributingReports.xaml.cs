@@ -6,7 +6,6 @@ using System.Windows;
 using Windows.windows;
 using global;
 using System.Windows.Threading;
-using TelnoLio.Classes;
 using System.Windows.Data;
 using System.ComponentModel;
 

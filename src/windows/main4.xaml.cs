@@ -44,7 +44,7 @@ namespace Windows.windows
                 CentralizedReports r = new CentralizedReports(null);
                 r.Show();
 
-                Global.splesh = new SplashScreen();
+                Global.splesh = new @global.SplashScreen();
                 Global.splesh.Show();
             }
             catch (Exception ex)

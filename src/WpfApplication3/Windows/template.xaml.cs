@@ -216,7 +216,7 @@ namespace WpfApplication3.Windows
 
                 // Intercepts the grid's Delete key before it runs; answering No marks it handled
                 // so the row is not removed.
-                if (e.Command == Microsoft.Windows.Controls.DataGrid.DeleteCommand)
+                if (e.Command == System.Windows.Controls.DataGrid.DeleteCommand)
                 {
                     if (MessageBox.Show("האם אתה בטו שברצונך למחוק את התבנית?", "נא ודא", MessageBoxButton.YesNo) != MessageBoxResult.No)
                     {
