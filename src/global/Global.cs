@@ -28,6 +28,7 @@ namespace @global
         {
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
+            filterReports = FilterReport.ConvertFromTblToFilterReport(df.GetFilterReport());
             // each part's lists
         }
 
