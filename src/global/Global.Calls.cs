@@ -15,8 +15,20 @@ namespace @global
         public static List<CallDetails> CallsForCalender = new List<CallDetails>();
         public static List<DateTime> usedDateForCalender = new List<DateTime>();
         public static List<FilterReport> filterReports = new List<FilterReport>();
-        /// <summary>The splash window open while a report loads.</summary>
-        public static SplashScreen splesh;
+        /// <summary>
+        /// The splash window open while a report loads. It is kept in a class of its own, so that the
+        /// rest of Global loads where WPF does not (the tests under Mono).
+        /// </summary>
+        public static SplashScreen splesh
+        {
+            get { return SpleshHolder.splesh; }
+            set { SpleshHolder.splesh = value; }
+        }
+
+        private static class SpleshHolder
+        {
+            public static SplashScreen splesh;
+        }
 
         private static readonly object callsLock = new object();
         private static string calenderExtension;
