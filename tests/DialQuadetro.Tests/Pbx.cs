@@ -42,6 +42,7 @@ namespace DialQuadetro.Tests
             Sql("DELETE FROM asteriskcdrdb.cdr");
             global.Global.setupDetails.Ip = Ip;
             global.Global.df = new WpfApplication3.global.DatabaseFunctions(NewLocalFile());
+            global.Global.createTables("asterisk");
         }
 
         public static string NewLocalFile()
