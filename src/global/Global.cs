@@ -28,6 +28,7 @@ namespace @global
         {
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
+            Offices = Office.ConvertFromTblToOffice(df.GetOffices());
             // each part's lists
         }
 
