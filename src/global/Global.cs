@@ -29,6 +29,7 @@ namespace @global
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
             filterReports = FilterReport.ConvertFromTblToFilterReport(df.GetFilterReport());
+            Offices = Office.ConvertFromTblToOffice(df.GetOffices());
             // each part's lists
         }
 

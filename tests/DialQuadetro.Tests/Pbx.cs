@@ -43,6 +43,8 @@ namespace DialQuadetro.Tests
             global.Global.setupDetails.Ip = Ip;
             global.Global.df = new WpfApplication3.global.DatabaseFunctions(NewLocalFile());
             global.Global.createTables("asterisk");
+            Sql("CREATE DATABASE IF NOT EXISTS timeclock");
+            global.Global.createTables("timeclock");
         }
 
         public static string NewLocalFile()
