@@ -100,7 +100,7 @@ namespace Windows
 			try
 			{
 				//Open Excel with the Application object.
-				Application oXL = (Application)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+				Application oXL = new Application();
 				oWB = oXL.Workbooks.Add("");
 				_Worksheet oSheet = (_Worksheet)oWB.ActiveSheet;
 

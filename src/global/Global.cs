@@ -28,6 +28,7 @@ namespace @global
         {
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
+            Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(df.getBilling(), users), users);
             // each part's lists
         }
 
