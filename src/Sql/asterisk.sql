@@ -10,3 +10,19 @@ CREATE TABLE IF NOT EXISTS asterisk.filter_report (
     Query TEXT,
     KindOfFilter INT NOT NULL
 ) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.bilings (
+    Ext VARCHAR(20) PRIMARY KEY,
+    Id VARCHAR(20),
+    BilSec INT NOT NULL DEFAULT 0,
+    Limit_amount_add DOUBLE NOT NULL DEFAULT 0,
+    Num_card VARCHAR(50) NULL UNIQUE,
+    Comment VARCHAR(255),
+    Date DATETIME NULL
+) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.ext_limit_history (
+    HistoryId INT AUTO_INCREMENT PRIMARY KEY,
+    Date DATETIME NOT NULL,
+    Student VARCHAR(50),
+    User VARCHAR(50),
+    Sum INT NOT NULL
+) DEFAULT CHARSET=utf8;

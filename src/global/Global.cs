@@ -30,6 +30,7 @@ namespace @global
             ques = Que.ConvertFromTblToque(df.Getques());
             filterReports = FilterReport.ConvertFromTblToFilterReport(df.GetFilterReport());
             Offices = Office.ConvertFromTblToOffice(df.GetOffices());
+            Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(df.getBilling(), users), users);
             // each part's lists
         }
 
