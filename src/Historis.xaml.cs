@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Resources;
-using System.Windows.Controls.DataVisualization.Charting;
 using ClosedXML.Excel;
 using System.IO;
 namespace Windows
