@@ -5,6 +5,8 @@ namespace @global
 {
     public static partial class Global
     {
+        /// <summary>The report mailing schedules that the report timer sends (loaded at login).</summary>
+        public static List<DistributingReports> distributingReports = new List<DistributingReports>();
         /// <summary>The queue alert rules that the alert timer checks (loaded at login).</summary>
         public static List<ControlExtensions> controlExtensions = new List<ControlExtensions>();
         /// <summary>The SMS history; SendSms adds each message it sends.</summary>

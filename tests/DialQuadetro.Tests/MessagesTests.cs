@@ -67,6 +67,40 @@ namespace DialQuadetro.Tests
         }
 
         [Fact]
+        public void ScheduleIsAddedReadStampedChangedAndDeleted()
+        {
+            Prepare();
+            Pbx.Sql("DELETE FROM asterisk.distributing_reports");
+            Global.filterReports.Clear();
+            Global.filterReports.Add(new FilterReport { Id = 7001, Name = "Calls", KindOfFilter = 1, Query = "" });
+            Global.filterReports.Add(new FilterReport { Id = 7002, Name = "Queues", KindOfFilter = 0, Query = "" });
+            DateTime at = new DateTime(1993, 9, 13, 8, 30, 15);
+
+            Global.df.InsertDistributingReports(at.ToString(), 7001, "boss@test.example", 1, true);
+            Global.df.InsertDistributingReports(at.ToString(), 9999, "gone@test.example", 0, true);
+            DistributingReports report = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports()).Single();
+            Assert.Equal(at.TimeOfDay, report.TimeSend.TimeOfDay);
+            Assert.Equal("Calls", report.FilterReport.Name);
+            Assert.Equal(1, report.Frequency);
+            Assert.True(report.Active);
+            Assert.Null(report.Last_date_send);
+
+            DateTime sent = new DateTime(2024, 5, 1, 23, 59, 50);
+            Global.df.updateDistributingReportsDateSend(sent, report.Id);
+            Global.df.updateDistributingReports(at.AddHours(2).ToString(), 7002, "team@test.example", report.Id, 2, false);
+            report = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports()).Single();
+            Assert.Equal(sent, report.Last_date_send);
+            Assert.Equal(new TimeSpan(10, 30, 15), report.TimeSend.TimeOfDay);
+            Assert.Equal("Queues", report.FilterReport.Name);
+            Assert.Equal("team@test.example", report.Email);
+            Assert.Equal(2, report.Frequency);
+            Assert.False(report.Active);
+
+            Global.df.DeliteDistributingReports(report.Id);
+            Assert.Empty(DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports()));
+        }
+
+        [Fact]
         public void AlertRuleIsReadBackWithItsIntervalAndQueue()
         {
             Prepare();
