@@ -26,3 +26,32 @@ CREATE TABLE IF NOT EXISTS asterisk.ext_limit_history (
     User VARCHAR(50),
     Sum INT NOT NULL
 ) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.distributing_reports (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    TimeSend VARCHAR(50) NOT NULL,
+    FilterReport INT NOT NULL,
+    Email VARCHAR(255),
+    Frequency INT NOT NULL DEFAULT 0,
+    Active TINYINT(1) NOT NULL DEFAULT 1,
+    Last_date_send DATETIME NULL
+) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.control_extensions (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    Que VARCHAR(20) NOT NULL,
+    TimeSend VARCHAR(20) NOT NULL,
+    Phon VARCHAR(255),
+    Mail VARCHAR(255),
+    FromTime VARCHAR(50) NOT NULL,
+    ToTime VARCHAR(50) NOT NULL
+) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.sms_history (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    Phone VARCHAR(1000),
+    Message TEXT,
+    DateOfSend DATETIME NOT NULL,
+    Kind VARCHAR(20)
+) DEFAULT CHARSET=utf8;
+CREATE TABLE IF NOT EXISTS asterisk.sms_templates (
+    Id INT AUTO_INCREMENT PRIMARY KEY,
+    TextTemplate TEXT
+) DEFAULT CHARSET=utf8;
