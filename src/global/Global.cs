@@ -28,6 +28,7 @@ namespace @global
         {
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
+            groups = telphonRecordGroups.ConvertFromTblToBlocking_numbers(df.GetTelephonBoockGroup());
             // each part's lists
         }
 

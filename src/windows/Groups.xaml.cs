@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-    using TelnoLio.Classes;
 using System.Data;
 using System.Windows.Input;
 using System.IO;
@@ -130,7 +129,7 @@ namespace Windows.windows
             {
                 // "No" marks the command handled, which cancels the grid's delete. "Yes" deletes
                 // the group in the database and then reloads.
-                if (e.Command == Microsoft.Windows.Controls.DataGrid.DeleteCommand)
+                if (e.Command == System.Windows.Controls.DataGrid.DeleteCommand)
                 {
                     if (MessageBox.Show("האם אתה בטוח שברצונך למחוק קבוצה זאת ?", "נא ודא", System.Windows.MessageBoxButton.YesNo) == MessageBoxResult.No)
                     {

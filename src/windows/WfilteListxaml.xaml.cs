@@ -1,4 +1,3 @@
-using DataAccessLayer;
 using Excel=Microsoft.Office.Interop.Excel;
 using System;
 using System.Collections.Generic;
@@ -226,7 +225,7 @@ namespace Windows.windows {
         private void DriversDataGrid_PreviewDeleteCommandHandler(object sender, ExecutedRoutedEventArgs e) {
             try
             {
-                if (e.Command == Microsoft.Windows.Controls.DataGrid.DeleteCommand) {
+                if (e.Command == System.Windows.Controls.DataGrid.DeleteCommand) {
                     if (System.Windows.MessageBox.Show("האם אתה בטוח שברצונך למחוק מספר זה ?", "נא ודא", MessageBoxButton.YesNo) == MessageBoxResult.No) {
                         // Marking the command handled stops the grid from removing the rows.
                         e.Handled = true;
