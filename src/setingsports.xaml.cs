@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WPF_Media_Player;
 using global;
-using DialQuadetro;
 
 namespace Windows
 {

@@ -28,6 +28,9 @@ namespace @global
         {
             users = User.ConvertFromTblToque(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
+            campnyDitalesGlobal = CampnyDitales.ConvertFromTblToCampnyDitales(df.GetCampnyDitales());
+            getAllPrivilege();
+            pages = VisualPage.ConvertFromTblToPages(df.GetPages());
             // each part's lists
         }
 
@@ -46,6 +49,8 @@ namespace @global
                         df.ExecutePbxSchema(statement);
                 }
             }
+            if (db == "asterisk")
+                df.insertPages(menuPages);
         }
     }
 }

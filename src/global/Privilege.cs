@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
 namespace @global
 {
     /// <summary>A user of the program and its rights (asterisk.privileges); also the remembered login.</summary>
@@ -23,5 +27,55 @@ namespace @global
         public string Extensions { get; set; }
         public bool CanAddGroups { get; set; }
         public string Mail { get; set; }
+
+        /// <summary>The remembered login (df.GetCurrentPrivilege): its user's rights and "remember me".</summary>
+        public static Privilege ConvertFromTblToCurentPrivlage(DataTable tbl)
+        {
+            if (tbl.Rows.Count == 0)
+                return new Privilege();
+            return FromRow(tbl.Rows[0]);
+        }
+
+        public static List<Privilege> ConvertFromTblToPrivlage(DataTable tbl)
+        {
+            List<Privilege> privileges = new List<Privilege>();
+            foreach (DataRow row in tbl.Rows)
+                privileges.Add(FromRow(row));
+            return privileges;
+        }
+
+        private static Privilege FromRow(DataRow row)
+        {
+            return new Privilege
+            {
+                Id = (int)Number(row, "Id"),
+                User = Text(row, "User"),
+                Pass = Text(row, "Pass"),
+                Select = Number(row, "Select") != 0,
+                IsAdmin = Number(row, "IsAdmin") != 0,
+                PhysicalExt = Text(row, "PhysicalExt"),
+                TimeForInCamingCall = (int)Number(row, "TimeForInCamingCall"),
+                Exten_fop2 = Text(row, "Exten_fop2"),
+                Password_fop2 = Text(row, "Password_fop2"),
+                UsrSms = Text(row, "UsrSms"),
+                PassSms = Text(row, "PassSms"),
+                QuestionnaireOrMesege = (int)Number(row, "QuestionnaireOrMesege"),
+                Visual_Page = Text(row, "Visual_Page"),
+                IfThereIsWhatch = Number(row, "IfThereIsWhatch") != 0,
+                Extensions = Text(row, "Extensions"),
+                CanAddGroups = Number(row, "CanAddGroups") != 0,
+                Mail = Text(row, "Mail")
+            };
+        }
+
+        private static string Text(DataRow row, string column)
+        {
+            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value ? row[column].ToString() : null;
+        }
+
+        private static long Number(DataRow row, string column)
+        {
+            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value ? Convert.ToInt64(row[column]) : 0;
+        }
     }
 }

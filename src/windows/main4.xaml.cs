@@ -248,7 +248,7 @@ namespace Windows.windows
         {
             // Drops the CDR table and clears the cached response collections before reconnecting,
             // so the next load starts empty.
-            DatabaseFunctions df = new DatabaseFunctions(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\MosesDialFiles\db.mdb");
+            DatabaseFunctions df = new DatabaseFunctions(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\QuadetroDialFiles\db.mdb");
             df.DropCdrTable(false);
             if (Global.response != null)
             {

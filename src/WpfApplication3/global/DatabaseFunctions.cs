@@ -99,9 +99,23 @@ namespace WpfApplication3.@global
             return Execute(PbxConnection(), sql, values);
         }
 
-        /// <summary>Creates the local file's tables that are missing.</summary>
+        /// <summary>
+        /// Creates the local file's tables that are missing; the Jet file itself is created first (through ADOX)
+        /// when the provider is OLE DB and the file is not there yet.
+        /// </summary>
         private void createLocalTables()
         {
+            ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings["LocalDb"];
+            string path = mdbPath.Replace('\\', Path.DirectorySeparatorChar);
+            if (settings.ProviderName == "System.Data.OleDb" && !File.Exists(path))
+            {
+                dynamic catalog = Activator.CreateInstance(Type.GetTypeFromProgID("ADOX.Catalog"));
+                catalog.Create(string.Format(settings.ConnectionString, path));
+                catalog.ActiveConnection.Close();
+            }
+            createLocalTable("SetupDitales", "CREATE TABLE SetupDitales (Ip VARCHAR(255), SecurtyCode VARCHAR(255))");
+            createLocalTable("ServerAccess", "CREATE TABLE ServerAccess (Kind VARCHAR(20), Ami VARCHAR(255), Ssh VARCHAR(255))");
+            createLocalTable("CurrentPrivilege", "CREATE TABLE CurrentPrivilege (UserName VARCHAR(255), Pass VARCHAR(255), RememberMe INTEGER)");
         }
 
         /// <summary>Runs one statement of the shipped schema on the PBX.</summary>
