@@ -29,7 +29,7 @@ namespace DialQuadetro.Tests
             }
         }
 
-        /// <summary>FreePBX's tables that the program reads, empty, and Global pointed at them with a new local file.</summary>
+        /// <summary>FreePBX's tables that the program reads, empty, the program's own tables, and Global pointed at them with a new local file.</summary>
         public static void Prepare()
         {
             Sql("CREATE DATABASE IF NOT EXISTS asterisk");
@@ -42,6 +42,7 @@ namespace DialQuadetro.Tests
             Sql("DELETE FROM asteriskcdrdb.cdr");
             global.Global.setupDetails.Ip = Ip;
             global.Global.df = new WpfApplication3.global.DatabaseFunctions(NewLocalFile());
+            global.Global.createTables("asterisk");
         }
 
         public static string NewLocalFile()
