@@ -32,6 +32,9 @@ namespace @global
             Offices = Office.ConvertFromTblToOffice(df.GetOffices());
             Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(df.getBilling(), users), users);
             groups = telphonRecordGroups.ConvertFromTblToBlocking_numbers(df.GetTelephonBoockGroup());
+            campnyDitalesGlobal = CampnyDitales.ConvertFromTblToCampnyDitales(df.GetCampnyDitales());
+            getAllPrivilege();
+            pages = VisualPage.ConvertFromTblToPages(df.GetPages());
             // each part's lists
         }
 
@@ -50,6 +53,8 @@ namespace @global
                         df.ExecutePbxSchema(statement);
                 }
             }
+            if (db == "asterisk")
+                df.insertPages(menuPages);
         }
     }
 }
