@@ -53,8 +53,18 @@ namespace @global
                     client.Connect();
                     SshCommand command = client.RunCommand("mysql -u root -e \"GRANT ALL PRIVILEGES ON *.* TO 'root'@'%' IDENTIFIED BY '' WITH GRANT OPTION; FLUSH PRIVILEGES;\"");
                     client.Disconnect();
-                    return command.ExitStatus == 0;
+                    if (command.ExitStatus == 0)
+                        return true;
                 }
+            }
+            catch (Exception)
+            {
+            }
+            // On the first connect no SSH user is set yet: root may already connect from here.
+            try
+            {
+                df.GetExtension();
+                return true;
             }
             catch (Exception)
             {

@@ -132,9 +132,10 @@ namespace DialQuadetro.Tests
         }
 
         [Fact]
-        public void MakeRootNotLocalHostIsFalseWhenThePbxCannotBeReachedOrRefuses()
+        public void MakeRootNotLocalHostIsFalseOnlyWhenNeitherSshNorRootReachesThePbx()
         {
-            Global.setupDetails.Ip = Pbx.Ip;
+            // Neither MySQL nor sshd listens on this loopback address.
+            Global.setupDetails.Ip = "127.0.0.2";
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int freePort = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -143,6 +144,10 @@ namespace DialQuadetro.Tests
             Assert.False(Global.makeRootNotLocalHost());
             SshAccess("22", "dialtest", "wrong");
             Assert.False(Global.makeRootNotLocalHost());
+            // Without an SSH user, a PBX whose root already connects from here is enough.
+            Global.setupDetails.Ip = Pbx.Ip;
+            SshAccess("22", null, null);
+            Assert.True(Global.makeRootNotLocalHost());
         }
     }
 }
