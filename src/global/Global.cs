@@ -35,7 +35,6 @@ namespace @global
             campnyDitalesGlobal = CampnyDitales.ConvertFromTblToCampnyDitales(df.GetCampnyDitales());
             getAllPrivilege();
             pages = VisualPage.ConvertFromTblToPages(df.GetPages());
-            // each part's lists
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using @global;
 
 namespace WpfApplication3.@global
@@ -112,12 +113,7 @@ namespace WpfApplication3.@global
         {
             object[] values = { p.User, p.Pass, p.IsAdmin, p.PhysicalExt, p.TimeForInCamingCall, p.Exten_fop2, p.Password_fop2,
                 p.UsrSms, p.PassSms, p.QuestionnaireOrMesege, p.Visual_Page, p.IfThereIsWhatch, p.Extensions, p.CanAddGroups, p.Mail };
-            if (id == null)
-                return values;
-            object[] withId = new object[values.Length + 1];
-            values.CopyTo(withId, 0);
-            withId[values.Length] = id;
-            return withId;
+            return id == null ? values : values.Concat(new[] { id }).ToArray();
         }
 
         public void DeletePrivilege(int id)

@@ -19,8 +19,8 @@ namespace WpfApplication3.@global
 
         public DatabaseFunctions(string mdbPath)
         {
-            this.mdbPath = mdbPath;
-            string folder = Path.GetDirectoryName(mdbPath.Replace('\\', Path.DirectorySeparatorChar));
+            this.mdbPath = mdbPath.Replace('\\', Path.DirectorySeparatorChar);
+            string folder = Path.GetDirectoryName(this.mdbPath);
             if (!string.IsNullOrEmpty(folder))
                 Directory.CreateDirectory(folder);
             createLocalTables();
@@ -30,7 +30,7 @@ namespace WpfApplication3.@global
         {
             ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings["LocalDb"];
             DbConnection connection = DbProviderFactories.GetFactory(settings.ProviderName).CreateConnection();
-            connection.ConnectionString = string.Format(settings.ConnectionString, mdbPath.Replace('\\', Path.DirectorySeparatorChar));
+            connection.ConnectionString = string.Format(settings.ConnectionString, mdbPath);
             connection.Open();
             return connection;
         }
@@ -106,11 +106,10 @@ namespace WpfApplication3.@global
         private void createLocalTables()
         {
             ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings["LocalDb"];
-            string path = mdbPath.Replace('\\', Path.DirectorySeparatorChar);
-            if (settings.ProviderName == "System.Data.OleDb" && !File.Exists(path))
+            if (settings.ProviderName == "System.Data.OleDb" && !File.Exists(mdbPath))
             {
                 dynamic catalog = Activator.CreateInstance(Type.GetTypeFromProgID("ADOX.Catalog"));
-                catalog.Create(string.Format(settings.ConnectionString, path));
+                catalog.Create(string.Format(settings.ConnectionString, mdbPath));
                 catalog.ActiveConnection.Close();
             }
             createLocalTable("SetupDitales", "CREATE TABLE SetupDitales (Ip VARCHAR(255), SecurtyCode VARCHAR(255))");
