@@ -121,6 +121,7 @@ namespace Windows
             };
             this.logo.Source = logo1.Source;
              DGnoAnswer.DataContext = Global.setupDetails;
+            this.Ques.AllSelected = "כל התורים";
             this.Ques.selectedChange += MultiSelectCombo_SelectionChanged;
             centralizedReportss = new centralizedReportsss();
             if (_response== null)
@@ -533,11 +534,11 @@ namespace Windows
             {
                 ws.Cells(Column(d + 6) + i2).Value = Actions.Convert(iSumWhait);
                 ws.Cells(Column(d + 7) + i2).Value = Actions.Convert(iSumBilSec);
-                ws.Cells(Column(d + 8) + i2).Value = Actions.Convert(iAvargeBilSec);
+                ws.Cells(Column(d + 8) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
             }
             else
             {
-                ws.Cells(Column(d + 6) + i2).Value = Actions.Convert(iAvargeBilSec);
+                ws.Cells(Column(d + 6) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
                 ws.Cells(Column(1) + i2 + ":" + Column(d + 6) + i2).Style.Fill.BackgroundColor = XLColor.AliceBlue;
             }
             // The border and bold fill mark the answered-total column, from the header down to the
@@ -709,13 +710,13 @@ namespace Windows
         }
         private void save_Filter_Click(object sender, RoutedEventArgs e)
         {
-            // Stores the filter as one comma-joined string in this order: extension text, from
+            // Stores the filter as one '@'-joined string in this order: extension text, from
             // time, to time, queues, extensions, interval. Queues and extensions are themselves
-            // comma lists, so whatever reads this string back must rely on the field order.
-            SaveFilter s = new SaveFilter(EXFilter.Text + "," + (fromTime.Value == null ? "" : fromTime.Value.ToString())
-                + ","
-                + (ToTime.Value == null ? "" : ToTime.Value.ToString()) + "," +
-                Ques.GetText() + "," + Extnshions.GetText() + "," + (Range.SelectedIndex + 1).ToString(),2);
+            // comma lists, hence '@' between the fields.
+            SaveFilter s = new SaveFilter(EXFilter.Text + "@" + (fromTime.Value == null ? "" : fromTime.Value.ToString())
+                + "@"
+                + (ToTime.Value == null ? "" : ToTime.Value.ToString()) + "@" +
+                Ques.GetText() + "@" + Extnshions.GetText() + "@" + (Range.SelectedIndex + 1).ToString(),2);
 
             s.Show();
         }

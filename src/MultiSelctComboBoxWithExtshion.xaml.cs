@@ -161,6 +161,8 @@ namespace Windows
 
         public void SelectNodes()
         {
+            if (SelectedItems == null)
+                return;
             foreach (var keyValue in SelectedItems)
             {
                 var selectedNode = _nodeList.FirstOrDefault(i => i.Title == keyValue.Key);

@@ -637,10 +637,10 @@ namespace Windows
 		{
 			if (filter.KindOfFilter == 2 | filter.KindOfFilter == 0)
 			{
-				// The Query is comma-separated: filter, from time, to time, queues, extensions,
+				// The Query is '@'-separated: filter, from time, to time, queues, extensions,
 				// and a 1-based range index. An empty time defaults to the whole day.
 				CentralizedReports CR = new CentralizedReports(responce);
-				List<string> test = filter.Query.Split(',').ToList();
+				List<string> test = filter.Query.Split('@').ToList();
 
 				CR.filter1.EXFilter = test[0];
 				if (responce == null)
@@ -679,8 +679,8 @@ namespace Windows
 			else
 			{
 				Response R = Response.GetResponseInstance();
-				// The Query is '@'-separated. Fields 4 and 9 are not read, and a 13th field is
-				// optional.
+				// The Query is '@'-separated. Fields 4 and 9 are not read, and the 13th and 14th
+				// fields are optional.
 				List<string> test = filter.Query.Split('@').ToList();
 				R.Filter1.DId = test[0];
 				R.Filter1.FromDate = fromeDate;
@@ -700,6 +700,10 @@ namespace Windows
 				if (test.Count() > 12)
 				{
 					R.Filter1.DIdIn = test[12];
+				}
+				if (test.Count() > 13)
+				{
+					R.Filter1.EXNameFilter = test[13];
 				}
 
 				R.FilterCollection();

@@ -295,24 +295,19 @@ namespace Windows
                     {
                         columnCount = 0;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.InOut;
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.Src;
-                        // The cell is set to text after the value so phone numbers keep leading
-                        // zeros and are not turned into numbers.
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
+                        // SetValue keeps a string as text, so phone numbers keep leading zeros
+                        // and are not turned into numbers.
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Src);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.SrcName;
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.Dst;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Dst);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.Date;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.TimeOfDay.ToString();
                         worksheet.Cell(Column(++columnCount) + pos).Value = Actions.Convert(temp.BilSec);
                         worksheet.Cell(Column(++columnCount) + pos).Value = Actions.Convert(temp.DurationTillAns);
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.ExtsNotAns;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.ExtsNotAns);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Answer;
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.Outbound_cnum;//cid
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.Did;
-                        worksheet.Cell(Column(columnCount) + pos).SetDataType(XLDataType.Text);
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Outbound_cnum);//cid
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Did);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Que != null ? temp.Que.Name : "";
                         pos++;
                     }

@@ -189,12 +189,11 @@ namespace Windows.windows
             // divisions, so fractions are truncated: 7 answered over 2 days shows 3.
             if (this.days.Count() != 0)
             {
-                // The average is appended to the TextBlock's current text rather than replacing
-                // it. Each run of the report appends another value after the caption.
-                TsumAns.Text += " " + (sumAns / this.days.Count());
-                TsumNoAns.Text += " " + (sumNoAns / this.days.Count());
-                TavrgSpeak.Text += @" " + Actions.Convert(avrgSpeak / this.days.Count());
-                TavrgWhait.Text += @" " + Actions.Convert(avrgWhait / this.days.Count());
+                // Each run replaces the TextBlock's text with its caption and the new average.
+                TsumAns.Text = "כמות השיחות ממוצעת(נענו) " + (sumAns / this.days.Count());
+                TsumNoAns.Text = "כמות השיחות ממוצעת(לא נענו) " + (sumNoAns / this.days.Count());
+                TavrgSpeak.Text = @"זמן שיחה ממוצע " + Actions.Convert(avrgSpeak / this.days.Count());
+                TavrgWhait.Text = @"זמן המתנה ממוצע " + Actions.Convert(avrgWhait / this.days.Count());
             }
         }
 
@@ -320,7 +319,7 @@ namespace Windows.windows
 
                     CentralizedReports c;
                     FilterReport m = new FilterReport();
-                    m.Query = "," + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "," + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + ",,,1";
+                    m.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
                     // The query holds today's date range, while the actual range comes from
                     // fromDate and Todate.
                     m.KindOfFilter = 2;
@@ -492,7 +491,7 @@ namespace Windows.windows
 
                     CentralizedReports c;
                     FilterReport m = new FilterReport();
-                    m.Query = "," + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "," + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + ",,,1";
+                    m.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
                     m.KindOfFilter = 2;
                     // Unlike the interop export, this passes the already filtered responses, so
                     // the hourly section follows the user's filters.
