@@ -67,6 +67,8 @@ namespace Windows
                 Privates.Add("ציבורי");
                 Privates.Add("פרטי");
                 this.glbalPrivate.ItemsSource = Privates;
+                glbalGroups.AllSelected = "הכל";
+                glbalGroups.selectedChange += TFilterString_TextChanged;
                 SetGroups();
                 // Loads the contacts once into the shared list; the view below is the default view
                 // of that list, so the filter and sort apply to every grid bound to it.
@@ -116,10 +118,11 @@ namespace Windows
         }
         /// <summary>
         /// A record passes only if it matches every filled box; an empty box or "הכל" in the group
-        /// box matches all. The groups are joined with the non-short-circuit &amp;, so every group
-        /// is evaluated, but inside each group Contains runs only when its box has text. If a
-        /// record field is null and its box has text, Contains throws, the catch returns false and
-        /// the record is hidden instead of failing the view.
+        /// box matches all, and otherwise the record's group must be one of those ticked. The
+        /// groups are joined with the non-short-circuit &amp;, so every group is evaluated, but
+        /// inside each group Contains runs only when its box has text. If a record field is null
+        /// and its box has text, Contains throws, the catch returns false and the record is hidden
+        /// instead of failing the view.
         /// </summary>
         public bool Filter(object obj)
         {
@@ -137,7 +140,7 @@ namespace Windows
                              (string.IsNullOrEmpty(TFilterStringtel.Text) || recordview.Phone1.Contains(TFilterStringtel.Text)) &
                              (string.IsNullOrEmpty(TFilterStringPel.Text) || recordview.Phone2.Contains(TFilterStringPel.Text)) &
                              (string.IsNullOrEmpty(TFilterStringMail.Text) || recordview.Mail.Contains(TFilterStringMail.Text)) &
-                             (glbalGroups.Text == "הכל" || (string.IsNullOrEmpty(glbalGroups.Text) || recordview.Company.Contains(glbalGroups.Text))) &
+                             (glbalGroups.Text == "הכל" || (string.IsNullOrEmpty(glbalGroups.Text) || glbalGroups.Text.Split(',').Contains(recordview.Company))) &
                              (glbalPrivate.SelectedIndex == -1 | (glbalPrivate.SelectedIndex == 0 && recordview.Private == "כללי") | (glbalPrivate.SelectedIndex == 1 && recordview.Private == "פרטי")));
 
                 }
