@@ -158,8 +158,8 @@ namespace Windows
                 {
                     string[] smsusr = { global.Global.currentPrivilege.UsrSms, global.Global.currentPrivilege.PassSms };
 
-                    // Non-short-circuit OR; both values must be non-empty, and a null credential
-                    // passes this check.
+                    // Non-short-circuit OR; both values must be non-empty (an empty column reads
+                    // as "").
                     if (smsusr[0]=="" |  smsusr[1]=="" )
                     {
                         MessageBox.Show("חסרים הגדרות שם משתש וסיסמה");

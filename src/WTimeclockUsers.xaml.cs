@@ -100,10 +100,9 @@ namespace Windows
                 // Cancelled edits are ignored; only committed rows reach the store.
                 if (e.EditAction == DataGridEditAction.Commit)
                 {
-                    // The grid's last item is the new-item placeholder row, so Count - 2 is the
-                    // last real row; committing it means a freshly added row, which is inserted
-                    // rather than updated.
-                    if (dataGrid1.SelectedIndex == dataGrid1.Items.Count - 2)
+                    // A row that the grid has not yet committed is a freshly added row, which is
+                    // inserted rather than updated.
+                    if (e.Row.IsNewItem)
                     {
                         UserForTimeClock u = e.Row.DataContext as UserForTimeClock;
                         // A null field blocks the insert; an empty string is not null and passes.

@@ -31,8 +31,8 @@ namespace Windows
                     if (result.Where(x => x.Key == que.Name).Count() <= 0)
                         result.Add(que.Name, que.Number);
                 }
-                Ques.ItemsSource = result;
                 Ques.AllSelected = "כל התורים";
+                Ques.ItemsSource = result;
                 Global.controlExtensions = ControlExtensions.ConvertFromTblControlExtensions(Global.df.GetControlExtensions());
                 dataGrid1.DataContext = Global.controlExtensions;
             }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Asterisk.NET.Manager;
 using Asterisk.NET.Manager.Action;
 using Global = global::@global.Global;
@@ -13,8 +14,9 @@ namespace ExtensionDialer
         public string ManualNumber { get; set; }
 
         /// <summary>
-        /// Rings the physical extension and, once it answers, connects it to prefix + ManualNumber,
-        /// through AMI at Settings.Default.AsteriskIP with the program's AMI port, user and password.
+        /// Rings the physical extension and, once it answers, connects it to prefix + the digits
+        /// (and * # +) of ManualNumber, through AMI at Settings.Default.AsteriskIP with the
+        /// program's AMI port, user and password, and then logs off.
         /// </summary>
         public void ManualRing(string prefix, string physicalExt)
         {
@@ -25,11 +27,12 @@ namespace ExtensionDialer
             {
                 Channel = "Local/" + physicalExt + "@" + Context,
                 Context = Context,
-                Exten = prefix + ManualNumber,
+                Exten = prefix + new string(ManualNumber.Where(c => (c >= '0' && c <= '9') || "*#+".IndexOf(c) >= 0).ToArray()),
                 Priority = 1,
                 CallerId = physicalExt,
                 Async = true
             });
+            manager.Logoff();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace @global
 
         private static string Text(DataRow row, string column)
         {
-            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value ? row[column].ToString() : null;
+            return row.Table.Columns.Contains(column) && row[column] != DBNull.Value ? row[column].ToString() : "";
         }
 
         private static long Number(DataRow row, string column)

@@ -117,4 +117,17 @@ namespace Asterisk.NET.Manager.Action
             return new[] { Field("Username", user), Field("Secret", secret) };
         }
     }
+
+    /// <summary>Ends the manager session; the answer is "Response: Goodbye".</summary>
+    internal class LogoffAction : ManagerAction
+    {
+        public LogoffAction() : base("Logoff")
+        {
+        }
+
+        protected internal override IEnumerable<KeyValuePair<string, string>> Fields()
+        {
+            return new KeyValuePair<string, string>[0];
+        }
+    }
 }

@@ -180,6 +180,24 @@ namespace Asterisk.NET.Manager
             return response;
         }
 
+        /// <summary>Logs off the manager and closes the connection; does nothing when not connected.</summary>
+        public void Logoff()
+        {
+            TcpClient tcp;
+            lock (sync)
+                tcp = client;
+            if (tcp == null)
+                return;
+            try
+            {
+                SendAction(new LogoffAction());
+            }
+            finally
+            {
+                Close(tcp);
+            }
+        }
+
         private void Close(TcpClient tcp)
         {
             lock (sync)

@@ -36,19 +36,19 @@ namespace DialQuadetro.Tests
         }
 
         [Fact]
-        public void ManualRingRingsThePhysicalExtensionAndDialsPrefixAndNumber()
+        public void ManualRingRingsThePhysicalExtensionDialsPrefixAndTheNumbersDigitsAndLogsOff()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             List<Dictionary<string, string>> received = null;
-            Thread peer = new Thread(() => received = ServeAmi(listener, 2));
+            Thread peer = new Thread(() => received = ServeAmi(listener, 3));
             peer.Start();
             global.Global.curentPorts.Ami = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
             global.Global.curentUsers.Ami = "dialer";
             global.Global.curentPaswords.Ami = "s3cret-" + System.Guid.NewGuid().ToString("N");
             ExtensionDialer.Properties.Settings.Default.AsteriskIP = Pbx.Ip;
 
-            new ExtensionDialer.MainVM { ManualNumber = "0521234567" }.ManualRing("*72", "201");
+            new ExtensionDialer.MainVM { ManualNumber = "052-123 4567\r\n" }.ManualRing("*72", "201");
             peer.Join(10000);
             listener.Stop();
 
@@ -58,6 +58,7 @@ namespace DialQuadetro.Tests
             Assert.Equal("Originate", received[1]["Action"]);
             Assert.Contains("201", received[1]["Channel"]);
             Assert.Equal("*720521234567", received[1]["Exten"]);
+            Assert.Equal("Logoff", received[2]["Action"]);
         }
     }
 }

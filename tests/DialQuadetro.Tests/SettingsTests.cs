@@ -90,7 +90,7 @@ namespace DialQuadetro.Tests
             // Not remembered; and a user no longer on the PBX keeps only the name and password.
             Global.df.updateCurebetPrivilege("t3gone", "x", false);
             Global.getCurrentPrivilege();
-            Assert.Equal(new object[] { "t3gone", "x", false, null }, new object[] { Global.currentPrivilege.User,
+            Assert.Equal(new object[] { "t3gone", "x", false, "" }, new object[] { Global.currentPrivilege.User,
                 Global.currentPrivilege.Pass, Global.currentPrivilege.Select, Global.currentPrivilege.Visual_Page });
             Pbx.Sql("DELETE FROM asterisk.privileges WHERE User = 't3remembered'");
         }
@@ -103,7 +103,8 @@ namespace DialQuadetro.Tests
             Global.df.insertPrivilege(new Privilege { User = "t3rights", Pass = "1", Visual_Page = "טלפון,sms", QuestionnaireOrMesege = 1 });
             Global.getAllPrivilege();
             Privilege added = Global.privileges.Single(p => p.User == "t3rights");
-            Assert.Equal(new object[] { "1", "טלפון,sms", 1, false }, new object[] { added.Pass, added.Visual_Page, added.QuestionnaireOrMesege, added.IsAdmin });
+            // Fields left empty read as "", as the screens compare them (the SMS purchase check).
+            Assert.Equal(new object[] { "1", "טלפון,sms", 1, false, "", "" }, new object[] { added.Pass, added.Visual_Page, added.QuestionnaireOrMesege, added.IsAdmin, added.UsrSms, added.PassSms });
 
             added.Visual_Page = "הכל";
             added.IsAdmin = true;
