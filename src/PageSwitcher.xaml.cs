@@ -298,6 +298,7 @@ namespace Windows
           user.DataContext = new Privilege();
           viewLive.Visibility = System.Windows.Visibility.Hidden;
           sendcontol.Stop(); sendcontol = null; sendReportTimer.Stop(); sendReportTimer = null;
+          manager.Logoff();
 
       }
       catch (Exception exp)
