@@ -78,20 +78,20 @@ namespace Windows {
 
             progressBar.Visibility = Visibility.Visible;
             progressBar.Value = 0;
-            if (selectedResponce != null) {
-                progressBar.Maximum = selectedResponce.Count;
-            }
-            else if (selectedCallDetails != null) {
+            if (selectedCallDetails != null) {
                 progressBar.Maximum = selectedCallDetails.Count;
             }
-            // Both buttons are disabled so a second save cannot start and the window cannot be
-            // closed while the downloads are in progress.
-            btnDialogOk.IsEnabled = false;
-            btnDialogCancel.IsEnabled = false;
+            else if (selectedResponce != null) {
+                progressBar.Maximum = selectedResponce.Count;
+            }
             try {
                 if (txtAnswer.Text != null) {
                     if (txtAnswer.Text != "") {
                         if (Directory.Exists(txtAnswer.Text)) {
+                            // Both buttons are disabled so a second save cannot start and the window cannot be
+                            // closed while the downloads are in progress.
+                            btnDialogOk.IsEnabled = false;
+                            btnDialogCancel.IsEnabled = false;
 
                             // When a call list is present it is saved and the response list is
                             // ignored. The response list is used only when there is no call list.
@@ -133,8 +133,8 @@ namespace Windows {
             string itemHostName = setupDitales.Ip;
             string itemSsh = global::global.Global.curentUsers.Ssh;
             string itemPort = global::global.Global.curentPaswords.Ssh;
-            int port = 22;
-            int.TryParse(global::global.Global.curentPorts.Ssh, out port);
+            int port;
+            if (!int.TryParse(global::global.Global.curentPorts.Ssh, out port)) port = 22;
 
             string Answer = "";
             // Controls belong to the UI thread, so the worker thread reads the chosen folder
@@ -176,8 +176,8 @@ namespace Windows {
             string itemHostName = setupDitales.Ip;
             string itemSsh = global::global.Global.curentUsers.Ssh;
             string itemPort = global::global.Global.curentPaswords.Ssh;
-            int port = 22;
-            int.TryParse(global::global.Global.curentPorts.Ssh, out port);
+            int port;
+            if (!int.TryParse(global::global.Global.curentPorts.Ssh, out port)) port = 22;
 
             string Answer = "";
             // Controls belong to the UI thread, so the worker thread reads the chosen folder

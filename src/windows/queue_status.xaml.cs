@@ -263,15 +263,13 @@ namespace Windows.windows
                         {
                             CallWaiting callWaiting = new CallWaiting();
                             // CallerIdName is turned into Windows-1255 bytes and those bytes are
-                            // read back as UTF-8. The same conversion is repeated wherever Number
-                            // is compared or stored, so the matches stay consistent.
-                            if (curentQues.CallsWaiting.Any(x => x.Number == (System.Text.Encoding.UTF8.GetString(System.Text.Encoding.GetEncoding("Windows-1255").GetBytes(e.CallerIdName)))))
+                            // read back as UTF-8 before it is stored as Number.
+                            if (curentQues.CallsWaiting.Any(x => x.Position == e.Position.ToString() && x.QueNumber.Split('-').ToList()[0] == e.Queue))
                             {
-                                // An existing caller is reused only when the name, position and
-                                // queue number (the text before '-') all match. Otherwise this
-                                // yields null and the assignments below throw into the silent
-                                // catch.
-                                callWaiting = curentQues.CallsWaiting.Where(x => x.Number == (System.Text.Encoding.UTF8.GetString(System.Text.Encoding.GetEncoding("Windows-1255").GetBytes(e.CallerIdName))) && x.Position == e.Position.ToString() && x.QueNumber.Split('-').ToList()[0] == e.Queue).FirstOrDefault();
+                                // The row at the same position of the same queue (the text before
+                                // '-') is reused and takes the caller now there, so a caller who
+                                // moves up, or two callers of the same name, each keep a row.
+                                callWaiting = curentQues.CallsWaiting.Where(x => x.Position == e.Position.ToString() && x.QueNumber.Split('-').ToList()[0] == e.Queue).FirstOrDefault();
                                 save = false;
                             }
                             else
@@ -366,7 +364,7 @@ namespace Windows.windows
                                 {
                                     // The Id becomes "extension-name" only when the extension is a
                                     // known user. Otherwise it keeps the bare extension.
-                                    curentaganst.AgansetId = Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Extension + "-" + Global.users.Where(x => e.Location.Contains(x.Extension)).FirstOrDefault().Name;
+                                    curentaganst.AgansetId = Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Extension + "-" + Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Name;
                                 }
                                 // Result can be null when the command gives no output. That case
                                 // goes to the branch that paints unknown agents white.
@@ -406,7 +404,7 @@ namespace Windows.windows
                                 }
                                 else
                                 {
-                                    if (!curentQues.AgentsCall.Any(x => x.AgansetId.Split('-')[0] == e.Location.Substring(6, (e.Location.IndexOf('@') - 6))))
+                                    if (curentQues.AgentsCall.Any(x => x.AgansetId.Split('-')[0] == e.Location.Substring(6, (e.Location.IndexOf('@') - 6))))
                                     {
                                         curentaganst.CallsToday = e.CallsTaken.ToString();
                                         // White marks an agent on this list who has no SIP channel
@@ -445,7 +443,7 @@ namespace Windows.windows
                                 }
                                 if (Global.users.Any(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension))
                                 {
-                                    agan.AgansetId = Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Extension + "-" + Global.users.Where(x => e.Location.Contains(x.Extension)).FirstOrDefault().Name;
+                                    agan.AgansetId = Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Extension + "-" + Global.users.Where(x => e.Location.Substring(6, (e.Location.IndexOf('@') - 6)) == x.Extension).FirstOrDefault().Name;
                                 }
                                 else
                                 {
@@ -550,15 +548,15 @@ namespace Windows.windows
             try
             {
                 // Each selection change starts the agent and caller lists empty. Queue rows are
-                // kept, except for the one removal below.
+                // kept, except for the removal below.
                 curentQues.AgenLoggedIn = new ObservableCollection<agents>();
 
                 curentQues.AgentsCall = new ObservableCollection<agents>();
 
                 curentQues.CallsWaiting = new ObservableCollection<CallWaiting>();
-                // Only the first queue row that is no longer selected is removed on each change.
-                // Remove(null) does nothing when none is found.
-                curentQues.QuesDitales.Remove(curentQues.QuesDitales.Where(x => !queCombo.SelectedItems.Any(y => y.Key == x.QueNumber)).FirstOrDefault());
+                // Every queue row that is no longer selected is removed on each change.
+                foreach (QuesDitale stale in curentQues.QuesDitales.Where(x => !queCombo.SelectedItems.Any(y => y.Key == x.QueNumber)).ToList())
+                    curentQues.QuesDitales.Remove(stale);
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     DataContext = curentQues;
