@@ -18,7 +18,7 @@ namespace Windows
             try
             {
                 InitializeComponent();
-                fromDate.SelectedDate = DateTime.Now;
+                fromDate.SelectedDate = DateTime.Today;
                 TilDate.SelectedDate = DateTime.Now;
                 // Stores the loaded list in the shared global as well, then shows it through the
                 // default view so the filter applies.
@@ -58,8 +58,8 @@ namespace Windows
                 {
                     {
                         // Compares with nullable dates, so an empty picker makes the comparison
-                        // false and hides every row. The end date is today at the current time of
-                        // day, so end-day records whose dates carry a time part are dropped.
+                        // false and hides every row. The start date opens at today's midnight, so
+                        // today's records, compared by their date alone, are shown.
                         if (d.DateOfSend.Date >= fromDate.SelectedDate && d.DateOfSend.Date <= TilDate.SelectedDate)
                             return true;
                         else return false;

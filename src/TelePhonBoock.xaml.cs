@@ -198,17 +198,19 @@ namespace Windows
         }
 
         /// <summary>
-        /// Adds or removes the record held in selctedPhonRecord, so the row must already be
-        /// selected when its box is clicked. The send buttons stay visible while at least one
-        /// record is ticked; the mail button also needs the mail privilege or "הכל".
+        /// Adds or removes the record of the box's own row, whether or not that row is selected;
+        /// a box with no record behind it adds nothing. The send buttons stay visible while at
+        /// least one record is ticked; the mail button also needs the mail privilege or "הכל".
         /// </summary>
         private void OnChecked(object sender, RoutedEventArgs e)
         {
             try
             {
+                PhoneRecord record = (sender as System.Windows.Controls.CheckBox).DataContext as PhoneRecord;
                 if ((sender as System.Windows.Controls.CheckBox).IsChecked == true)
                 {
-                    ChecdedRecords.Add(selctedPhonRecord);
+                    if (record != null)
+                        ChecdedRecords.Add(record);
                     BTSendSMS.Visibility = Visibility.Visible;
                     if (Global.currentPrivilege.Visual_Page.Contains("שליחת מייל") | Global.currentPrivilege.Visual_Page == "הכל")
                     {
@@ -218,7 +220,7 @@ namespace Windows
                 }
                 else
                 {
-                    ChecdedRecords.Remove(selctedPhonRecord);
+                    ChecdedRecords.Remove(record);
                     if (ChecdedRecords.Count() == 0)
                     {
                         BTSendSMS.Visibility = Visibility.Hidden;
@@ -268,21 +270,21 @@ namespace Windows
         }
 
         /// <summary>
-        /// Both files are opened in append mode, so every call adds a sender line and a recipient
-        /// line to what is already there before the mail tool starts.
+        /// Both files are opened without append, so they hold only this sender and the selected
+        /// record's address before the mail tool starts.
         /// </summary>
         private void send_Mail(object sender, System.Windows.RoutedEventArgs e)
         {
             try
             {
                 using (StreamWriter writer = new StreamWriter(
-                System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Items\\maiSender\\from.txt", true))
+                System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Items\\maiSender\\from.txt", false))
                 {
                     writer.WriteLine(Global.currentPrivilege.Mail);
                 }
                 // add to mail to on
                 using (StreamWriter writer = new StreamWriter(
-                    System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Items\\maiSender\\to.txt", true))
+                    System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Items\\maiSender\\to.txt", false))
                 {
 
 
@@ -528,7 +530,7 @@ namespace Windows
                 // Configure save file dialog box
                 saveFileDialog1.FileName = ""; // Default file name
                 saveFileDialog1.DefaultExt = ("."); // Default file extension
-                saveFileDialog1.Filter = "Execl files (*.xls)|*.xls"; // Filter files by extension
+                saveFileDialog1.Filter = "Execl files (*.xlsx)|*.xlsx"; // Filter files by extension
                 // Show save file dialog box
                 Nullable<bool> result = saveFileDialog1.ShowDialog();
 
@@ -558,12 +560,13 @@ namespace Windows
         public void export_datagridview_to_excel(string excel_file, bool ifFormat)
         {
             object misValue = System.Reflection.Missing.Value;
+            Microsoft.Office.Interop.Excel.Application excel_app = null;
 
 
 
             try
             {
-                Microsoft.Office.Interop.Excel.Application excel_app = new Microsoft.Office.Interop.Excel.Application();
+                excel_app = new Microsoft.Office.Interop.Excel.Application();
 
                 // Create a new workbook.
                 oWB = excel_app.Workbooks.Add("");
@@ -641,7 +644,7 @@ namespace Windows
                 // Suppresses Excel's prompt so an existing file of the same name is overwritten
                 // silently.
                 excel_app.DisplayAlerts = false;
-                // Saved as an xlsx workbook even when the dialog offered the .xls filter.
+                // Saved as an xlsx workbook, the extension both the dialog and the template use.
                 oWB.SaveAs(excel_file, XlFileFormat.xlOpenXMLWorkbook, misValue,
                     misValue, true, false, XlSaveAsAccessMode.xlNoChange, XlSaveConflictResolution.xlLocalSessionChanges, misValue, misValue, misValue, misValue);
 
@@ -663,6 +666,11 @@ namespace Windows
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                if (excel_app != null)
+                {
+                    excel_app.DisplayAlerts = false;
+                    excel_app.Quit();
+                }
             }
         }
 
@@ -751,9 +759,10 @@ namespace Windows
         /// </summary>
         private void openFileDialog1_FileOk(string fileName)
         {
+            Microsoft.Office.Interop.Excel.Application excel_app = null;
             try
             {
-                Microsoft.Office.Interop.Excel.Application excel_app = new Microsoft.Office.Interop.Excel.Application();
+                excel_app = new Microsoft.Office.Interop.Excel.Application();
                 Workbook wb = excel_app.Workbooks.Open(fileName);
                 _Worksheet excelSheet = wb.Sheets[1];
                 Range r = excelSheet.UsedRange;
@@ -798,7 +807,14 @@ namespace Windows
                 r = null;
             }
             catch (Exception ex)
-            { MessageBox.Show(ex.Message); }
+            {
+                MessageBox.Show(ex.Message);
+                if (excel_app != null)
+                {
+                    excel_app.DisplayAlerts = false;
+                    excel_app.Quit();
+                }
+            }
         }
         /// <summary> 
         /// Gets the Excel file sheets.

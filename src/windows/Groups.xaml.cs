@@ -171,14 +171,12 @@ namespace Windows.windows
         #endregion
 
         /// <summary>
-        /// Takes this element out of the Children of the host window's root Grid. It assumes the
-        /// window's Content is a Grid.
+        /// Closes the window that holds this element, which is this groups window itself.
         /// </summary>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow(this);
-            Grid grid = window.Content as Grid;
-            grid.Children.Remove(this);
+            window.Close();
         }
        
     }

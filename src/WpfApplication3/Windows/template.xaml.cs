@@ -85,6 +85,8 @@ namespace WpfApplication3.Windows
                 if (MessageBox.Show("האם אתה בטו שברצונך למחוק את התבנית?", "נא ודא", MessageBoxButton.YesNo) != MessageBoxResult.No)
                 {
                     Global.df.DeliteTemplate(SelectedTemplate);
+                    Global.Templates.Remove(SelectedTemplate);
+                    DataGridCollection.Refresh();
                 }
 
                 else { e.Handled = true; }
@@ -175,9 +177,9 @@ namespace WpfApplication3.Windows
                 // works on a null string.
                 if ((e.Row.DataContext as Templatee).TextTemplate != "" & (e.Row.DataContext as Templatee).TextTemplate != null)
                 {
-                    // The flag is cleared after one insert, so later commits on the same row
-                    // become updates.
-                    if (IfIsAdd)
+                    // Only the grid's new row is inserted, and the flag is cleared after one
+                    // insert, so later commits on the same row or on existing rows become updates.
+                    if (IfIsAdd && e.Row.IsNewItem)
                     {
                         Global.df.InsertTemplate(e.Row.DataContext as Templatee);
                         IfIsAdd = false;
