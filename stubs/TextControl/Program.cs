@@ -1,7 +1,7 @@
 // Stand-in for TextControl.exe, the outside mail tool that the phone book starts from Items\maiSender\: a small
 // working replacement written from this program's callers. It reads from.txt (the sender) and to.txt (one address a
 // line) beside it, opens a new mail to the addresses of to.txt in the PC's mail client through a mailto: link, and
-// empties both files, so the next send (send_Mail appends to them) holds only its own addresses.
+// empties both files.
 using System;
 using System.Diagnostics;
 using System.IO;
