@@ -109,8 +109,9 @@ namespace Windows
         }
         /// <summary>
         /// Runs before the grid executes its own delete. Setting Handled on "No" cancels it. On
-        /// "Yes" the row is removed from the database by its Id and the global list is reloaded,
-        /// while the grid removes the row from its view.
+        /// "Yes" the row is removed from the database by its Id, the global list is reloaded and
+        /// the grid is rebound to it, so its ticks reach the list that is sent; the grid's own
+        /// delete is then not needed and is cancelled too.
         /// </summary>
         private void DriversDataGrid_PreviewDeleteCommandHandler(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
@@ -126,6 +127,9 @@ namespace Windows
                     {                 
                         Global.df.DeliteDistributingReports(selectedreportp.Id);
                         Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
+                        DataGridCollection = CollectionViewSource.GetDefaultView(Global.distributingReports);
+                        dataGrid1.ItemsSource = DataGridCollection;
+                        e.Handled = true;
                     }
                 }
             }
@@ -154,49 +158,54 @@ namespace Windows
         /// The button text decides the action: the add label inserts, the update label updates the
         /// selected row, and anything else sends every ticked report now. fromTime.Value.Value
         /// throws when no time is picked, and the cast of Filters.SelectedItem throws when no
-        /// report is chosen.
+        /// report is chosen; the catch shows the message and nothing is saved.
         /// </summary>
         private void Update_Button_Click(object sender, RoutedEventArgs e)
         {
-            if ((string)Update.Content == "הוסף")
+            try
             {
-                // In the active combo, index 0 means active and index 1 means inactive. The
-                // frequency index is stored as it is: 0 daily, 1 weekly, 2 monthly.
-                Global.df.InsertDistributingReports(fromTime.Value.Value.ToString(), int.Parse((((ComboboxItem)Filters.SelectedItem).Value).ToString()), email_Txt.Text, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
-                Edit.Visibility = Visibility.Hidden;
-                Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
-                dataGrid1.DataContext = Global.distributingReports;
-                Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
-                // The list is rebuilt from the database, so the default view is fetched again and
-                // the grid is rebound to the new list.
-                DataGridCollection = CollectionViewSource.GetDefaultView(Global.distributingReports);
-                DataGridCollection.Filter = new Predicate<object>(Filter);
-                dataGrid1.ItemsSource = DataGridCollection;
-                Update.Visibility = Visibility.Hidden;
+                if ((string)Update.Content == "הוסף")
+                {
+                    // In the active combo, index 0 means active and index 1 means inactive. The
+                    // frequency index is stored as it is: 0 daily, 1 weekly, 2 monthly.
+                    Global.df.InsertDistributingReports(fromTime.Value.Value.ToString(), int.Parse((((ComboboxItem)Filters.SelectedItem).Value).ToString()), email_Txt.Text, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
+                    Edit.Visibility = Visibility.Hidden;
+                    Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
+                    dataGrid1.DataContext = Global.distributingReports;
+                    Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
+                    // The list is rebuilt from the database, so the default view is fetched again and
+                    // the grid is rebound to the new list.
+                    DataGridCollection = CollectionViewSource.GetDefaultView(Global.distributingReports);
+                    DataGridCollection.Filter = new Predicate<object>(Filter);
+                    dataGrid1.ItemsSource = DataGridCollection;
+                    Update.Visibility = Visibility.Hidden;
+                }
+                else if ((string)Update.Content == "עדכן")
+                {
+                    Global.df.updateDistributingReports(fromTime.Value.Value.ToString(), int.Parse((((ComboboxItem)Filters.SelectedItem).Value).ToString()), email_Txt.Text,
+                        (int)selectedreportp.Id, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
+                    Edit.Visibility = Visibility.Hidden;
+                    Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
+                    Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
+                    DataGridCollection = CollectionViewSource.GetDefaultView(Global.distributingReports);
+                    DataGridCollection.Filter = new Predicate<object>(Filter);
+                    dataGrid1.ItemsSource = DataGridCollection;
+                    Update.Visibility = Visibility.Hidden;
+                }
+                else//שלח כעת
+                {
+                    PageSwitcher obj = (Window.GetWindow(control) as PageSwitcher);
+                    // Only rows whose Select box is ticked are sent. The flags are cleared afterwards
+                    // so the next send starts with nothing ticked.
+                    obj.saveExelAndSendMail(Global.distributingReports.Where((x) => x.Select == true).ToList(), true);
+                    Global.distributingReports.ForEach((x) => x.Select = false);
+                    Update.Visibility = Visibility.Hidden;
+                }
             }
-            else if ((string)Update.Content == "עדכן")
+            catch (Exception ex)
             {
-                Global.df.updateDistributingReports(fromTime.Value.Value.ToString(), int.Parse((((ComboboxItem)Filters.SelectedItem).Value).ToString()), email_Txt.Text,
-                    (int)selectedreportp.Id, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
-                Edit.Visibility = Visibility.Hidden;
-                Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
-                Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
-                DataGridCollection = CollectionViewSource.GetDefaultView(Global.distributingReports);
-                DataGridCollection.Filter = new Predicate<object>(Filter);
-                dataGrid1.ItemsSource = DataGridCollection;
-                Update.Visibility = Visibility.Hidden;
+                MessageBox.Show(ex.Message);
             }
-            else//שלח כעת
-            {
-                PageSwitcher obj = (Window.GetWindow(control) as PageSwitcher);
-                // Only rows whose Select box is ticked are sent. The flags are cleared afterwards
-                // so the next send starts with nothing ticked.
-                obj.saveExelAndSendMail(Global.distributingReports.Where((x) => x.Select == true).ToList(), true);
-                Global.distributingReports.ForEach((x) => x.Select = false);
-                Update.Visibility = Visibility.Hidden;
-            }
-
-
         }
         private void dataGrid1_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {

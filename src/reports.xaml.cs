@@ -144,7 +144,7 @@ namespace Windows
                     // picker cleared no row is shown.
                     return claimReportSource.InOut.Contains(Inout)
                         && claimReportSource.Answer.Contains(Answer)
-                        && claimReportSource.Date.Date >= fromDate.SelectedDate
+                        && claimReportSource.Date.Date >= fromDate.SelectedDate?.Date
                         && claimReportSource.Date.Date <= TilDate.SelectedDate;
                 }
             }
@@ -262,10 +262,10 @@ namespace Windows
                 string myip = Global.setupDetails.Ip;
                 string useruserName = Global.curentUsers.Ssh;
                 string myuserPassword = Global.curentPaswords.Ssh;
-                // Stays 22 only if the stored port is never parsed; a failed TryParse sets it to
-                // 0.
+                // Stays 22 when the stored port is empty or not a number.
                 int sshPort = 22;
-                Int32.TryParse(Global.curentPorts.Ssh, out sshPort);
+                if (!Int32.TryParse(Global.curentPorts.Ssh, out sshPort))
+                    sshPort = 22;
                 string sourcePath = date;
                 string targetDownloadPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\temp";
 
@@ -430,6 +430,11 @@ namespace Windows
             }
             catch (Exception ex)
             {
+                if (Global.splesh != null)
+                {
+                    Global.splesh.Close();
+                    Global.splesh = null;
+                }
 
                 MessageBox.Show(ex.Message);
             }

@@ -141,24 +141,25 @@ namespace Windows.windows
             if (!string.IsNullOrEmpty(ques.Text))
             {
                 // Queue filter: an empty box applies no filter. The "all queues" caption keeps
-                // every row that has a queue name. Otherwise a row is kept when the selected text
-                // contains its queue name. Rows with an empty queue name are always dropped once
-                // this filter runs.
+                // every row that has a queue name. Otherwise a row is kept when its queue name is
+                // one whole entry of the comma-separated selection. Rows with an empty queue name
+                // are always dropped once this filter runs.
                 this.responce = (from x in this.responce
-                                 where !string.IsNullOrEmpty(x.Que.Name) ? ques.Text != "כל התורים" ? ques.Text.Contains(x.Que.Name) : true : false
+                                 where !string.IsNullOrEmpty(x.Que.Name) ? ques.Text != "כל התורים" ? ques.Text.Split(',').Contains(x.Que.Name) : true : false
                                  select x).ToList();
             }
 
             if (!string.IsNullOrEmpty(exts.Text))
             {
-                // Extension filter: a row passes on its answering extension (Dst) or on its list
-                // of extensions that did not answer (ExtsNotAns). Both the selection and
-                // ExtsNotAns are split on commas and sorted, so order does not matter. The sorted
-                // ExtsNotAns must appear as one contiguous substring of the sorted selection. For
-                // example, selection "12,10,11" becomes "10,11,12", which accepts "11,10" (sorted
-                // to "10,11") but not "10,12". Rows with neither field set are dropped.
+                // Extension filter: a row passes on its answering extension (Dst), when it is one
+                // whole entry of the selection, or on its list of extensions that did not answer
+                // (ExtsNotAns). Both the selection and ExtsNotAns are split on commas and sorted,
+                // so order does not matter. The sorted ExtsNotAns must appear as a contiguous run
+                // of whole entries of the sorted selection. For example, selection "12,10,11"
+                // becomes "10,11,12", which accepts "11,10" (sorted to "10,11") but not "10,12"
+                // or "1". Rows with neither field set are dropped.
                 this.responce = (from x in this.responce
-                                 where !string.IsNullOrEmpty(x.Dst) | !string.IsNullOrEmpty(x.ExtsNotAns) ? exts.Text != "כל השלוחות" ? ((!string.IsNullOrEmpty(x.Dst) ? exts.Text.Contains(x.Dst) : false) | (!string.IsNullOrEmpty(x.ExtsNotAns) ? string.Join(",", (from y in exts.Text.Split(',') orderby y ascending select y).ToArray()).Contains(string.Join(",", (from y in x.ExtsNotAns.Split(',') orderby y ascending select y).ToArray())) : false)) : true : false
+                                 where !string.IsNullOrEmpty(x.Dst) | !string.IsNullOrEmpty(x.ExtsNotAns) ? exts.Text != "כל השלוחות" ? ((!string.IsNullOrEmpty(x.Dst) ? exts.Text.Split(',').Contains(x.Dst) : false) | (!string.IsNullOrEmpty(x.ExtsNotAns) ? ("," + string.Join(",", (from y in exts.Text.Split(',') orderby y ascending select y).ToArray()) + ",").Contains("," + string.Join(",", (from y in x.ExtsNotAns.Split(',') orderby y ascending select y).ToArray()) + ",") : false)) : true : false
                                  select x).ToList();
 
             }
@@ -221,12 +222,13 @@ namespace Windows.windows
             Button_Click(new object(), new System.Windows.RoutedEventArgs());
 
             object missing = System.Reflection.Missing.Value;
+            Microsoft.Office.Interop.Excel.Application app = null;
 
             try
             {
                 // Starts Excel through COM by its class id, so Excel must be installed on the
                 // machine.
-                Microsoft.Office.Interop.Excel.Application app =
+                app =
                     (Microsoft.Office.Interop.Excel.Application)System.Activator.CreateInstance(
                         System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new System.Guid("00024500-0000-0000-C000-000000000046")));
                 oWB = app.Workbooks.Add("");
@@ -327,7 +329,7 @@ namespace Windows.windows
                     // Groups the centralized report rows by hour of day, in ascending order. Each
                     // group gives a mean total of calls (answered plus not answered) and a mean
                     // wait figure.
-                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.SumAnswerdCall + x.AvragedircshonTilAns) };
+                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
                     int hourRow = count + 2;
                     oSheet.Cells[hourRow, 1] = "טווח שעות";
                     oSheet.Cells[hourRow, 2] = "כמות השיחות לשעה-ממוצע חודשי";
@@ -398,6 +400,13 @@ namespace Windows.windows
             }
             catch (System.Exception ex)
             {
+                // Quits Excel when a step after its start failed, so the hidden instance does
+                // not stay running.
+                if (app != null)
+                {
+                    app.DisplayAlerts = false;
+                    app.Quit();
+                }
                 System.Windows.MessageBox.Show(ex.Message);
             }
         }
@@ -496,7 +505,7 @@ namespace Windows.windows
                     // Unlike the interop export, this passes the already filtered responses, so
                     // the hourly section follows the user's filters.
                     c = pag.createTeport(m, fromDate, Todate, this.responce) as CentralizedReports;
-                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.SumAnswerdCall + x.AvragedircshonTilAns) };
+                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
                     int hourRow = count + 2;
                     excel.Cell(hourRow, 1).Value = "טווח שעות";
                     excel.Cell(hourRow, 2).Value = "כמות השיחות לשעה-ממוצע חודשי";
@@ -555,7 +564,7 @@ namespace Windows.windows
                 Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
                 dialog.FileName = ""; // Default file name
                 dialog.DefaultExt = ".xlsx"; // Default file extension
-                dialog.Filter = "Excel files (*.xls,*.xlsx)|*.xls,*.xlsx"; // Filter files by extension 
+                dialog.Filter = "Excel files (*.xls,*.xlsx)|*.xls;*.xlsx"; // Filter files by extension 
 
                 // Show save file dialog box
                 bool? result = dialog.ShowDialog();
