@@ -57,6 +57,9 @@ namespace Windows
     string path;
     public DispatcherTimer sendReportTimer;
     public DispatcherTimer sendcontol;
+    // The whole second last handled by each timer, so a second is never handled twice.
+    long reportSecond;
+    double controlSecond;
 		public DispatcherTimer Add_biling_amount_Timer;
 
 		public DispatcherTimer get_stert_of_day_Timer;
@@ -381,9 +384,8 @@ namespace Windows
 		{
 			if (item.Select)
 			{
-				// Only the month number is compared, so an item stamped in the same month of any
-				// year is skipped.
-				if (item.Date != null && item.Date.Value.Month == DateTime.Now.Month)
+				// An item stamped in the current month of the current year is skipped.
+				if (item.Date != null && item.Date.Value.Month == DateTime.Now.Month && item.Date.Value.Year == DateTime.Now.Year)
 					continue;
 				addBilng(item);
 			}
@@ -474,6 +476,11 @@ namespace Windows
 				System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
 				{
 					DateTime time = DateTime.Now;
+					// Two half-second ticks can round to the same second; only the first is handled.
+					double second = Math.Round(time.Subtract(DateTime.MinValue).TotalSeconds);
+					if (second == controlSecond)
+						return;
+					controlSecond = second;
 					// A rule fires when the current time is inside its From–To window and whole
 					// seconds since DateTime.MinValue divide evenly by TimeSend. For example, a
 					// TimeSend of 3600 fires on each clock hour. A zero TimeSend gives a NaN
@@ -515,9 +522,13 @@ namespace Windows
       try
       {
         // Reports match to the exact second, and the timer ticks every 0.2 s so that no second is
-        // missed.
+        // missed. Each second is handled once, so the later ticks within it send nothing again.
+        DateTime now = DateTime.Now;
+        if (now.Ticks / TimeSpan.TicksPerSecond == reportSecond)
+          return;
+        reportSecond = now.Ticks / TimeSpan.TicksPerSecond;
         List<DistributingReports> curent_list = Global.distributingReports.Where(x =>
-            DateTime.Now.TimeOfDay.Hours == x.TimeSend.TimeOfDay.Hours & DateTime.Now.TimeOfDay.Minutes == x.TimeSend.TimeOfDay.Minutes & DateTime.Now.TimeOfDay.Seconds == x.TimeSend.TimeOfDay.Seconds & x.Active).ToList();
+            now.TimeOfDay.Hours == x.TimeSend.TimeOfDay.Hours & now.TimeOfDay.Minutes == x.TimeSend.TimeOfDay.Minutes & now.TimeOfDay.Seconds == x.TimeSend.TimeOfDay.Seconds & x.Active).ToList();
         if (curent_list.Count() > 0)
         {
           saveExelAndSendMail(curent_list, false);
@@ -544,12 +555,13 @@ namespace Windows
         foreach (var item in curent_list)
         {
 					addDays = 0;
-					// Frequency 0 means daily. Frequency 1 means weekly, sent on Saturday or
-					// whenever nothing was sent yet in the current Sunday–Saturday week. Frequency
-					// 2 means monthly, sent on the last day of the month or whenever nothing was
-					// sent this month. sendNow bypasses all of these.
-					if (item.Frequency == 0 || (item.Frequency == 1 && DateTime.Now.DayOfWeek == DayOfWeek.Saturday) || sendNow || (item.Frequency == 2 && DateTime.Now.Day == DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)) || (item.Frequency == 2 && (item.Last_date_send == null || item.Last_date_send.Value.Month != DateTime.Now.Month))
-						|| (item.Frequency == 1 && !(item.Last_date_send != null && DateInside(item.Last_date_send, DateTime.Today.AddDays(-1 * (int)(DateTime.Today.DayOfWeek)), DateTime.Today.AddDays(6 - (int)DateTime.Today.DayOfWeek)))))
+					// Frequency 0 means daily. Frequency 1 means weekly, sent whenever nothing was
+					// sent yet in the current Sunday–Saturday week, Saturday included. Frequency 2
+					// means monthly, sent whenever nothing was sent yet this month, the last day of
+					// the month included. So each period's report goes out once. sendNow bypasses
+					// all of these.
+					if (item.Frequency == 0 || (item.Frequency == 1 && DateTime.Now.DayOfWeek == DayOfWeek.Saturday && !(item.Last_date_send >= DateTime.Today.AddDays(-6))) || sendNow || (item.Frequency == 2 && DateTime.Now.Day == DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month) && !(item.Last_date_send >= DateTime.Today.AddDays(1 - DateTime.Today.Day))) || (item.Frequency == 2 && (item.Last_date_send == null || item.Last_date_send.Value.Month != DateTime.Now.Month || item.Last_date_send.Value.Year != DateTime.Now.Year))
+						|| (item.Frequency == 1 && !(item.Last_date_send != null && DateInside(item.Last_date_send, DateTime.Today.AddDays(-1 * (int)(DateTime.Today.DayOfWeek)), DateTime.Today.AddDays(6 - (int)DateTime.Today.DayOfWeek).Add(new TimeSpan(23, 59, 59))))))
 					{
             // Milliseconds are added to the time stamp so that two reports with the same name in
             // one run get separate files.
@@ -559,23 +571,20 @@ namespace Windows
             DateTime fromDate;
             if (!sendNow)// not send befor
             {
-              // This sleep holds the UI thread past the matching second, so the 0.2 s timer cannot
-              // match and send the same report again within that second.
-              Thread.Sleep(11000);
               addDays = -1;
               if (item.Frequency == 1)//sturday evry weak
               {
                 // On a Saturday (DayOfWeek 6) this spans from 13 days ago to 7 days ago, which is
-                // the previous Sunday–Saturday week.
-                fromDate = DateTime.Now.AddDays(-1 * ((int)DateTime.Now.DayOfWeek + 6 + 1));//1 days ago+ 6 days weak
-                toDate = DateTime.Now.AddDays(-1 * ((int)DateTime.Now.DayOfWeek + 1));
+                // the previous Sunday–Saturday week, from 00:00:00 to 23:59:59.
+                fromDate = DateTime.Today.AddDays(-1 * ((int)DateTime.Now.DayOfWeek + 6 + 1));//1 days ago+ 6 days weak
+                toDate = DateTime.Today.AddDays(-1 * ((int)DateTime.Now.DayOfWeek + 1)).Add(new TimeSpan(23, 59, 59));
               }
               else if (item.Frequency == 2)//first day evry mont
               {
                 // With addDays -1 this covers the whole previous month, and AddMonths moves
                 // January back to December of the prior year.
                 fromDate = new DateTime(DateTime.Now.AddMonths(addDays).Year, DateTime.Now.AddMonths(addDays).Month, 1);
-                toDate = new DateTime(DateTime.Now.AddMonths(addDays).Year, DateTime.Now.AddMonths(addDays).Month, DateTime.DaysInMonth(DateTime.Now.AddMonths(addDays).Year, DateTime.Now.AddMonths(addDays).Month));
+                toDate = new DateTime(DateTime.Now.AddMonths(addDays).Year, DateTime.Now.AddMonths(addDays).Month, DateTime.DaysInMonth(DateTime.Now.AddMonths(addDays).Year, DateTime.Now.AddMonths(addDays).Month), 23, 59, 59);
               }
               else//every day
               {

@@ -195,10 +195,10 @@ namespace Windows
                     c = 0;
                     ws.Cells((this.Column(c = c + 1) +  d)).Value = info.Date.Day;
                     System.Globalization.CultureInfo AR = new System.Globalization.CultureInfo("he-IL");
-                    // The date goes through ToString and is then parsed with he-IL, so this relies
-                    // on the current culture's format parsing back correctly. "ddd" then gives the
-                    // short weekday name in the current culture.
-                    ws.Cells((this.Column(c = c + 1) +  d)).Value = System.DateTime.Parse(info.Date.ToString(), AR).ToString("ddd");
+                    // The date is written and parsed back both with he-IL, so day and month keep
+                    // their places whatever the current culture. "ddd" then gives the short weekday
+                    // name in the current culture.
+                    ws.Cells((this.Column(c = c + 1) +  d)).Value = System.DateTime.Parse(info.Date.ToString(AR), AR).ToString("ddd");
                     foreach (System.Collections.Generic.List<string> item in info.TimesInOut) {
                         foreach (string attribute in item) {
                             if ((attribute.Length > 0) 
@@ -285,6 +285,9 @@ namespace Windows
             try {
                 if ((e.EditAction == System.Windows.Controls.DataGridEditAction.Commit)) {
                     @global.timeClockInfo item = ((@global.timeClockInfo)(this.dataGrid1.SelectedItem));
+                    // Every time is parsed before anything is deleted, so an invalid one stops the
+                    // save with the stored punches kept.
+                    item.TimesInOut.SelectMany(x => x).Where(x => !string.IsNullOrEmpty(x)).ToList().ForEach(x => System.TimeSpan.Parse(x));
                     // A warning is raised only for pairs where both times are filled in and the in
                     // time is later than the out time. Answering No discards nothing from the
                     // grid, but nothing is saved.
@@ -297,8 +300,8 @@ namespace Windows
                             @global.Global.df.DeliteTimeClockInfo(item.User.UserName, item.Date);
                             int i = 0;
                             // Times are parsed as TimeSpan, and only the hour, minute and second
-                            // parts are kept. An invalid string throws partway through, after the
-                            // delete has already happened.
+                            // parts are kept. Every string was parsed before the delete, so none
+                            // throws here.
                             while ((i <item.TimesInOut.Count())) {
                                 if (((item.TimesInOut[i][0] != "") 
                                             & (item.TimesInOut[i][0] != null))) {
