@@ -175,7 +175,7 @@ namespace Windows
             centralizedReports data = obj as centralizedReports;
             // Filtering is also how the queue dropdown gets filled. Every row seen adds its queue
             // name once, keyed by name, and FilterCollection then hands Items to Ques.
-            if (Items.Where(x => x.Key == data.Que.Name).Count() == 0 && data.Que != null)
+            if (data.Que != null && Items.Where(x => x.Key == data.Que.Name).Count() == 0)
                 if (data.Que.Name != null && data.Que.Number != null)
                     Items.Add(data.Que.Name, data.Que.Number);
 
@@ -188,10 +188,10 @@ namespace Windows
             // A blank selection passes every row. The "all queues" text passes only rows whose
             // queue has a name. Otherwise the comma-separated selection must equal the queue name
             // exactly, so a name that itself contains a comma can never match.
-            int filterQueName = Ques.GetText() == "" ? 1 : Ques.GetText() == "כל התורים" ? (data?.Que?.Name != null) ? 1 : 0 : Ques.GetText().Split(',').Where(x => x.ToString() == data.Que.Name).Count() >= 1 ? 1 : 0;
+            int filterQueName = Ques.GetText() == "" ? 1 : Ques.GetText() == "כל התורים" ? (data?.Que?.Name != null) ? 1 : 0 : Ques.GetText().Split(',').Where(x => x.ToString() == data.Que?.Name).Count() >= 1 ? 1 : 0;
             // Passes when any selected extension equals one whole entry of the row's
             // comma-separated Exts, which keeps 10 from matching 101.
-            int filterExtensionName = Extnshions.GetText() == "" ? 1 : Extnshions.GetText() == "כל השלוחות"? (data.Exts != null) ? 1 : 0 : Extnshions.GetText().Split(',').Where(x => x == data.Exts.Split(',').Where(y => y == x).FirstOrDefault()).Count() >= 1 ? 1 : 0;
+            int filterExtensionName = Extnshions.GetText() == "" ? 1 : Extnshions.GetText() == "כל השלוחות"? (data.Exts != null) ? 1 : 0 : Extnshions.GetText().Split(',').Where(x => x == data.Exts?.Split(',').Where(y => y == x).FirstOrDefault()).Count() >= 1 ? 1 : 0;
 
 
             // The three tests are 0 or 1, so the bitwise AND is 1 only when all of them pass.
@@ -298,6 +298,8 @@ namespace Windows
                         FilterG.IsEnabled = false;
                         RoundProgress.Visibility = Visibility.Visible;
                         LabelLoading.Visibility = Visibility.Visible;
+                        // Lets the indicator render before the blocking load below.
+                        Dispatcher.Invoke(new Action(() => { }), System.Windows.Threading.DispatcherPriority.Render);
 
                         getData(date.Date);
 
@@ -492,7 +494,7 @@ namespace Windows
                     d = 0;
                     if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
                     {
-                        ws.Cells(Column(++d) + i2).Value = item.Que.Name + " ";
+                        ws.Cells(Column(++d) + i2).Value = item.Que?.Name + " ";
                         // The extensions are written as a string formula so that a single value
                         // like 101 stays text instead of becoming a number.
                         ws.Cells(Column(++d) + i2).FormulaA1 = "=\"" + item.Exts + "\"";
@@ -635,7 +637,7 @@ namespace Windows
                     d = 0;
                     if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
                     {
-                        oSheet.Cells[i2, ++d] = item.Que.Name + " ";
+                        oSheet.Cells[i2, ++d] = item.Que?.Name + " ";
                         oSheet.Cells[i2, ++d] = "=\"" + item.Exts + "\"";
                     }
                     oSheet.Cells[i2, ++d] = item.Date.Date;
@@ -674,11 +676,11 @@ namespace Windows
             {
                 oSheet.Cells[i2, d + 6] = Actions.Convert(iSumWhait);
                 oSheet.Cells[i2, d + 7] = Actions.Convert(iSumBilSec);
-                oSheet.Cells[i2, d + 8] = Actions.Convert(iAvargeBilSec);
+                oSheet.Cells[i2, d + 8] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
             }
             else
             {
-                oSheet.Cells[i2, d + 6] = Actions.Convert(iAvargeBilSec);
+                oSheet.Cells[i2, d + 6] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
                 oSheet.Range[oSheet.Cells[i2, 1], oSheet.Cells[i2, d + 6]].Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.AliceBlue);
             }
             oSheet.Range[oSheet.Cells[1, d + 3], oSheet.Cells[i2, d + 3]].Borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
@@ -728,15 +730,26 @@ namespace Windows
             LabelLoading.Visibility = Visibility.Visible;
            
             // Reload takes its data from Global.response after GetAllResponceForToday, not from
-            // this window's response list. It does not call FilterCollection, so the footer totals
-            // stay as they were.
-            Global.GetAllResponceForToday();
+            // this window's response list. FilterCollection then recomputes the footer totals and
+            // the queue list from the new rows. When the load fails, the error is shown and the rows
+            // are rebuilt from the calls already loaded.
+            try
+            {
+                Global.GetAllResponceForToday();
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
+            }
             // Range.Text is the selected item's content, a number from 1 to 24, so Parse succeeds
             // once an item is selected.
             centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(Global.response, Int32.Parse(Range.Text.ToString()), fromTime.Value == null ? new TimeSpan(0, 0, 0) : fromTime.Value.Value.TimeOfDay, ToTime.Value == null ? new TimeSpan(23, 59, 59) : ToTime.Value.Value.TimeOfDay);
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = this.DataGridCollection;
+            FilterCollection();
+            Ques.DisplayInControl();
+            Ques.SelectNodes();
             RoundProgress.Visibility = Visibility.Hidden;
             LabelLoading.Visibility = Visibility.Hidden;
             FilterG.IsEnabled = true;
@@ -753,8 +766,8 @@ namespace Windows
 
         }
         /// <summary>
-        /// Unlike the time and date handlers, this does not call FilterCollection, so the footer
-        /// totals are not recalculated after the interval changes.
+        /// Like the time and date handlers, this calls FilterCollection, so the footer totals are
+        /// recalculated after the interval changes.
         /// </summary>
         public void Range_Changed()
         {
@@ -767,6 +780,7 @@ namespace Windows
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = DataGridCollection;
+            FilterCollection();
 
         }
 

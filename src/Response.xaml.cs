@@ -72,6 +72,7 @@ namespace Windows
         static Response responseInstance;
         public Microsoft.Office.Interop.Excel._Workbook oWB { get; set; }
         int dsum;
+        int dsumTillAns;
         int bsumin;
         int bsumout;
         int bsuminandout;
@@ -208,8 +209,8 @@ namespace Windows
                         oSheet.Cells[pos, ++columnCount] = Actions.Convert(temp.DurationTillAns);
                         oSheet.Cells[pos, ++columnCount] = temp.ExtsNotAns;
                         oSheet.Cells[pos, ++columnCount] = temp.Answer;
-                        oSheet.Cells[pos, ++columnCount] = temp.Outbound_cnum;//cid
-                        oSheet.Cells[pos, ++columnCount] = temp.Did;
+                        oSheet.Cells[pos, ++columnCount] = "=\"" + temp.Outbound_cnum + "\"";//cid
+                        oSheet.Cells[pos, ++columnCount] = "=\"" + temp.Did + "\"";
                         oSheet.Cells[pos, ++columnCount] = temp.Que != null ? temp.Que.Name : "";
                         pos++;
                     }
@@ -227,7 +228,7 @@ namespace Windows
                 // Offsets are from column 1: 6 + 1 is column G, talk time, and 7 + 1 is column H,
                 // wait time.
                 oSheet.Cells[pos, 6 + columnCount] = Actions.Convert((bsumin + bsumout + bsuminandout + bsuminternal));
-                oSheet.Cells[pos, 7 + columnCount] = Actions.Convert(dsum);
+                oSheet.Cells[pos, 7 + columnCount] = Actions.Convert(dsumTillAns);
                 var range = oSheet.Range[oSheet.Cells[pos, 1], oSheet.Cells[pos, columnCount + 8]];
                 range.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.AliceBlue);
 
@@ -298,7 +299,7 @@ namespace Windows
                         // SetValue keeps a string as text, so phone numbers keep leading zeros
                         // and are not turned into numbers.
                         worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Src);
-                        worksheet.Cell(Column(++columnCount) + pos).Value = temp.SrcName;
+                        worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.SrcName);
                         worksheet.Cell(Column(++columnCount) + pos).SetValue(temp.Dst);
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.Date;
                         worksheet.Cell(Column(++columnCount) + pos).Value = temp.Date.TimeOfDay.ToString();
@@ -325,7 +326,7 @@ namespace Windows
                 // the library read it as a time.
                 worksheet.Cell(Column(6 + columnCount) + pos).Value = "'" + Actions.Convert((bsumin + bsumout + bsuminandout + bsuminternal));
                 worksheet.Cell(Column(6 + columnCount) + pos).Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Right);
-                worksheet.Cell(Column(7 + columnCount) + pos).Value = "'" + Actions.Convert(dsum);
+                worksheet.Cell(Column(7 + columnCount) + pos).Value = "'" + Actions.Convert(dsumTillAns);
                 worksheet.Cell(Column(7 + columnCount) + pos).Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Right);
                 // The totals band covers A to I: columnCount is 1, so 1 + 8 gives column 9.
                 worksheet.Cells(Column(1) + pos + ":" + Column(columnCount + 8) + pos).Style.Fill.SetBackgroundColor(XLColor.AliceBlue);
@@ -377,10 +378,8 @@ namespace Windows
                 // The queue list is built lazily here, as rows pass through the filter: each new
                 // queue name that has both a name and a number is added once to the sorted
                 // dictionary, and the unsorted dictionary bound to the Ques combo is rebuilt from
-                // it so the combo shows names in order. The name lookup runs before the null
-                // checks on data.Que, so a row with no queue reaches the catch below and is
-                // rejected.
-                if (ItemsForQuesSortedDictionary.Where(x => x.Key == data.Que.Name).Count() == 0 && data.Que != null && data.Que.Name != null && data.Que.Number != null)
+                // it so the combo shows names in order. A row with no queue adds nothing.
+                if (data.Que != null && ItemsForQuesSortedDictionary.Where(x => x.Key == data.Que.Name).Count() == 0 && data.Que.Name != null && data.Que.Number != null)
                 {
                     ItemsForQuesSortedDictionary.Add(data.Que.Name, data.Que.Number);
                     ItemsForQuesDictionary.Clear();
@@ -394,8 +393,8 @@ namespace Windows
                 // One predicate per row, combining status, direction, number, name, queue,
                 // duration, date and extension-rights tests. Most joins use the non-short-circuit
                 // & and |, so every operand is evaluated even once the result is known; a null
-                // Dst, DstName or Que.Name on any row throws, is shown in a message box and the
-                // row is hidden. Mixing & with | and && changes precedence, so regrouping any
+                // Dst or DstName on any row throws, is shown in a message box and the row is
+                // hidden. Mixing & with | and && changes precedence, so regrouping any
                 // clause changes which rows pass.
                 if (
     (data != null ? ((data.Answer == "נענתה" && filter1.STFilter == 1) || (data.Answer == "לא נענתה" && filter1.STFilter == 2) || filter1.STFilter == 0 || (filter1.STFilter == 3 && ((data.InOut != null && data.InOut == "נכנסת ויוצאת") || data.Answer == "לא נענתה"))) : filter1.STFilter == 0) &
@@ -421,7 +420,7 @@ namespace Windows
 
   ((data.Date <= filter1.TilDate) && (data.Date >= filter1.FromDate)) &
   (CheckBoxFilterOnlyBetweenHours.IsChecked.Value ? ((data.Date.TimeOfDay <= filter1.TilDate.TimeOfDay) && (data.Date.TimeOfDay >= filter1.FromDate.TimeOfDay)) : true) &
-   (!Ques.GetText().Equals("") ? (!Ques.GetText().Equals("כל התורים") ? Ques.GetText().Split(',').Where(x => (x.ToString() == data.Que.Name)).Count() >= 1 : data.Que.Name != null) : true) &
+   (!Ques.GetText().Equals("") ? (!Ques.GetText().Equals("כל התורים") ? Ques.GetText().Split(',').Where(x => (x.ToString() == data.Que?.Name)).Count() >= 1 : data.Que?.Name != null) : true) &
     (global.Global.currentPrivilege.Extensions != null) &&
 
     ((global.Global.currentPrivilege.Extensions.Equals("כל השלוחות") |
@@ -453,6 +452,7 @@ namespace Windows
             try
             {
                 dsum = 0;
+                dsumTillAns = 0;
                 bsumin = 0;
                 bsumout = 0;
                 bsuminandout = 0;
@@ -487,6 +487,7 @@ namespace Windows
                             // BilSec by direction, so rows whose direction matches none of the
                             // four names add to dsum only.
                             dsum += data.Duration;
+                            dsumTillAns += data.DurationTillAns;
                             inCount += data.InOut == "נכנסת" ? 1 : 0;
                             outCount += data.InOut == "יוצאת" ? 1 : 0;
                             inAndOutCount += data.InOut == "נכנסת ויוצאת" ? 1 : 0;
@@ -658,6 +659,10 @@ namespace Windows
                     }
 
                 }
+                catch (Exception e)
+                {
+                    System.Windows.MessageBox.Show(e.Message);
+                }
                 finally
                 {
                     if (lockTaken)
@@ -697,12 +702,12 @@ namespace Windows
         }
 
         /// <summary>
-        /// The wait-time range is applied only when both bounds are filled, matching Filter, which
-        /// ignores the range unless both are set.
+        /// The grid is refreshed whenever the other bound is filled, so clearing one bound drops
+        /// the range, matching Filter, which ignores the range unless both are set.
         /// </summary>
         private void TTbFilter_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            if ((sender as System.Windows.Controls.TextBox).Text != "" && TfB.Text != "")
+            if (TfB.Text != "")
             {
                 FilterCollection();
             }
@@ -710,7 +715,7 @@ namespace Windows
 
         private void TfBFilter_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            if ((sender as System.Windows.Controls.TextBox).Text != "" && TTb.Text != "")
+            if (TTb.Text != "")
             {
                 FilterCollection();
             }
@@ -788,7 +793,8 @@ namespace Windows
                     string username = global.Global.curentUsers.Ssh;
                     string pwd = global.Global.curentPaswords.Ssh;
                     int port = 22;
-                    int.TryParse(global.Global.curentPorts.Ssh, out port);
+                    if (!int.TryParse(global.Global.curentPorts.Ssh, out port))
+                        port = 22;
                     string DirectoryToPutFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\temp";
                     string date = SelectedResponse.Date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
 
@@ -875,8 +881,8 @@ namespace Windows
 
         /// <summary>
         /// Reloads today's records. The lock stops two clicks from loading in parallel. The bar is
-        /// set to 100 and the view is rebuilt even if the load throws, since the finally block only
-        /// releases the lock and the exception then leaves the thread unhandled.
+        /// set to 100 and the view is rebuilt even if the load throws: the error is shown and the
+        /// lock released.
         /// </summary>
         private void Update_Click()
         {
@@ -885,6 +891,10 @@ namespace Windows
             {
                 Monitor.Enter(syncObjectUpdateClick, ref lockTaken);
                 global.Global.GetAllResponceForToday();
+            }
+            catch (Exception e)
+            {
+                System.Windows.MessageBox.Show(e.Message);
             }
             finally
             {
