@@ -14,15 +14,16 @@ namespace Windows
             try
             {
                 var Extensions = new Dictionary<string, object>();
-                if (value.ToString() == "כל השלוחות")
+                if (System.Convert.ToString(value) == "כל השלוחות")
                 {
                     foreach (var item in Global.users)
                     {
-                        Extensions.Add(item.Extension, item.Name);
+                        if (!Extensions.ContainsKey(item.Extension))
+                            Extensions.Add(item.Extension, item.Name);
                     }
                 }
                 
-                else if (value.ToString() == "הכל")
+                else if (System.Convert.ToString(value) == "הכל")
                 {
                     foreach (var item in Global.pages)
                     {
@@ -34,6 +35,8 @@ namespace Windows
                     var item = (value as string).Split(',');
                     foreach (var ex in item)
                     {
+                        if (Extensions.ContainsKey(ex))
+                            continue;
                         if (Global.users.Any(x => x.Extension == ex))
                             Extensions.Add(ex, Global.users.Where(x => x.Extension == ex).FirstOrDefault().Name);
                         else if (Global.pages.Any(x => x.Name == ex))

@@ -428,8 +428,10 @@ namespace Windows
         {
             try
             {
+                // Only requests to the phone system's own address take its certificate as it is.
                 ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain,
-                                                                            sslPolicyErrors) => true;
+                                                                            sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None
+                    || string.Equals((sender as HttpWebRequest)?.RequestUri.Authority, Global.setupDetails.Ip, StringComparison.OrdinalIgnoreCase);
                 string url = string.Format(@"https://{0}/call_door.php?exten={1}&key={2}", Global.setupDetails.Ip, Global.campnyDitalesGlobal.NumExtOpenDoor, Global.campnyDitalesGlobal.NumOpenDoor);
 
                 using (WebClient client = new WebClient())

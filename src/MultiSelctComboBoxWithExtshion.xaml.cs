@@ -238,8 +238,10 @@ namespace Windows
                         displayText.Append(',');
                     }
                 }
-                // For example, ticks on 101 and 102 give "101,102," and then "101,102".
-                Text = displayText.ToString().TrimEnd(new char[] { ',' });
+                // For example, ticks on 101 and 102 give "101,102," and then "101,102"; no ticks
+                // give DefaultText at once, so setting Text does not start another round.
+                string text = displayText.ToString().TrimEnd(new char[] { ',' });
+                Text = string.IsNullOrEmpty(text) ? DefaultText : text;
             }
             else
             {

@@ -19,13 +19,13 @@ namespace Windows
 			try
 			{
 				// Seconds become minutes, then are multiplied by NumSecon: 90 seconds with
-				// NumSecon 2 gives 90 / 60 * 2 = 3. Unparsable input returns false rather than a
-				// number.
+				// NumSecon 2 gives 90 / 60 * 2 = 3. Unparsable input gives no value, so the
+				// binding shows its fallback.
 				return float.Parse(value.ToString()) / 60F * global.Global.campnyDitalesGlobal.NumSecon;
 			}
 			catch (Exception ex)
 			{
-				return false;
+				return DependencyProperty.UnsetValue;
 			}
 
 
@@ -48,7 +48,7 @@ namespace Windows
 			}
 			catch (Exception ex)
 			{
-				return false;
+				return DependencyProperty.UnsetValue;
 			}
 		}
 	}

@@ -35,10 +35,10 @@ namespace Windows
                     TBManualNumber.Focus();
                     Keyboard.Focus(TBManualNumber);
                 }));
-                // The home image is read from the Items folder beside the executable; a missing
-                // file lands in the catch and the rest of construction is skipped.
-                Home.Source = new System.Windows.Controls.Image() { Source = new BitmapImage(new Uri(FilePath + "\\Items\\home1.jpg")) }.Source;
                 this.firstTime = firstTime;
+                // The home image is read from the Items folder beside the executable; a missing
+                // file lands in the catch.
+                Home.Source = new System.Windows.Controls.Image() { Source = new BitmapImage(new Uri(FilePath + "\\Items\\home1.jpg")) }.Source;
             }
             catch (Exception ex)
             {

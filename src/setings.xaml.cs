@@ -87,13 +87,16 @@ namespace Windows {
             try
             {
                 // On a Hebrew UI the window is docked to the left edge, otherwise to the right
-                // edge of the working area of the screen it is on.
+                // edge of the working area of the screen it is on. The working area is in device
+                // pixels and is turned into the window's units.
+                var workingArea = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle).WorkingArea;
+                var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
                 if (System.Globalization.CultureInfo.InstalledUICulture.Name == "he-IL")
-                    this.Left = 10;
+                    this.Left = workingArea.Left * fromDevice.M11 + 10;
                 else
-                    this.Left = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle).WorkingArea.Width - this.Width;
+                    this.Left = workingArea.Right * fromDevice.M11 - this.Width;
                 // The window sits flush with the bottom of the working area, above the taskbar.
-                this.Top = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle).WorkingArea.Height - this.Height;
+                this.Top = workingArea.Bottom * fromDevice.M22 - this.Height;
             }
             catch (Exception ex)
             {

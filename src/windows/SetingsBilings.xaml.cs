@@ -72,14 +72,17 @@ namespace Windows.windows
             try
             {
                 // On a Hebrew UI the window sits at the left edge; otherwise it is right-aligned
-                // to the working area of the screen holding it.
+                // to the working area of the screen holding it, taken from device pixels into the
+                // window's units.
+                var workingArea = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea;
+                var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
                 if (System.Globalization.CultureInfo.InstalledUICulture.Name == "he-IL")
-                    this.Left = 10;
+                    this.Left = workingArea.Left * fromDevice.M11 + 10;
                 else
-                    this.Left = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea.Width - this.Width - 0;
+                    this.Left = workingArea.Right * fromDevice.M11 - this.Width - 0;
                 // The handle exists only after loading, which is why placement is done here rather
                 // than in the constructor.
-                this.Top = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea.Height - this.Height;
+                this.Top = workingArea.Bottom * fromDevice.M22 - this.Height;
 
             }
 

@@ -44,7 +44,9 @@ namespace Windows.windows
         void Completed(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
             sw.Reset();
-            if (!closing)
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message);
+            else if (!closing)
             {
                 Process.Start(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\QuadetroDialFiles\\setup.exe");
                 pageSwitcher.closeAbsult = true;

@@ -129,12 +129,12 @@ namespace Windows.windows
         {
             try
             {
+                // Keeps the previous address so the catch block can put it back.
+                curentIp = Global.setupDetails.Ip;
                 // The tables are rebuilt only when the address changed or on the first connect.
                 // Otherwise only the data is reloaded.
                 if (ip != Global.setupDetails.Ip || firstTime)
                 {
-                    // Keeps the previous address so the catch block can put it back.
-                    curentIp = Global.setupDetails.Ip;
                     Global.setupDetails.Ip = ip;
                     Global.df.UpdatesSetupDitales(Global.setupDetails);
                     // An empty address skips the reachability check and table creation, but
@@ -168,8 +168,7 @@ namespace Windows.windows
             }
             catch (Exception ex)
             {
-                // Restores and saves the address held in curentIp. That value is set only by a
-                // call that took the change branch above.
+                // Restores and saves the address held in curentIp, the one this call began with.
                 Global.setupDetails.Ip = curentIp;
                 Global.df.UpdatesSetupDitales(Global.setupDetails);
 

@@ -52,7 +52,7 @@ namespace Windows.windows
         private void dataGrid1_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e) {
 
             if (e.EditAction == DataGridEditAction.Commit) {
-                @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+                @global.Privilege selectedPrivilege = e.Row.Item as @global.Privilege;
                 // A row whose Id is not in the global list is new. An entirely empty new row is
                 // ignored.
                 if (!@global.Global.privileges.Any(x => x.Id == selectedPrivilege.Id))
@@ -65,9 +65,9 @@ namespace Windows.windows
                         // After each write, the global list is reloaded from the database so it
                         // matches the stored rows.
                         @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
-                        // The grid is rebuilt so the new row shows the values the database now
-                        // holds for it.
-                        setPrivileges();
+                        // The grid is rebuilt, once the row's edit has ended, so the new row shows
+                        // the values the database now holds for it.
+                        Dispatcher.BeginInvoke(new Action(setPrivileges));
                     }
                    
                 }
@@ -88,14 +88,17 @@ namespace Windows.windows
             {
                 if (e.Command == DataGrid.DeleteCommand)
                 {
-                    @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
                     // Answering No sets Handled, which cancels the grid's row delete.
-                    if (MessageBox.Show("האם אתה בטוח שברצונך למחוק משתמש  " + selectedPrivilege.User + " ?", "מחיקת משתמש", MessageBoxButton.YesNo) != MessageBoxResult.No)
+                    if (MessageBox.Show("האם אתה בטוח שברצונך למחוק משתמש  " + string.Join(", ", this.dataGrid1.SelectedItems.OfType<@global.Privilege>().Select(x => x.User)) + " ?", "מחיקת משתמש", MessageBoxButton.YesNo) != MessageBoxResult.No)
                     {
-                        @global.Global.df.DeletePrivilege(selectedPrivilege.Id);
-                        // The row is removed from the global list by hand because the grid works
-                        // on its own collection.
-                        @global.Global.privileges.RemoveAll(x => x.Id == selectedPrivilege.Id);
+                        // The grid removes every selected row, so each of them is deleted.
+                        foreach (@global.Privilege privilege in this.dataGrid1.SelectedItems.OfType<@global.Privilege>().ToList())
+                        {
+                            @global.Global.df.DeletePrivilege(privilege.Id);
+                            // The row is removed from the global list by hand because the grid works
+                            // on its own collection.
+                            @global.Global.privileges.RemoveAll(x => x.Id == privilege.Id);
+                        }
 
                     }
                     else
@@ -105,6 +108,8 @@ namespace Windows.windows
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                // The grid keeps the rows, as the database may still hold them.
+                e.Handled = true;
             }
         }
 
@@ -115,9 +120,10 @@ namespace Windows.windows
 
         private void OnChecked(object sender, RoutedEventArgs e)
         {
-            // This handler uses the selected row, not necessarily the row holding the clicked
-            // checkbox.
-            @global.Privilege selectedPrivilege = this.dataGrid1.SelectedItem as @global.Privilege;
+            // The row saved is the one holding the clicked checkbox, whether or not it is selected.
+            @global.Privilege selectedPrivilege = ((FrameworkElement)sender).DataContext as @global.Privilege;
+            if (selectedPrivilege == null)
+                return;
                 @global.Global.df.updatePrivilege(selectedPrivilege);
                 @global.Global.privileges = @global.Privilege.ConvertFromTblToPrivlage(@global.Global.df.GetPrivilege());
                
