@@ -279,12 +279,13 @@ namespace Windows
         /// </summary>
         private void openFileDialog1_FileOk(string fileName)
         {
-            var wbook = new XLWorkbook(fileName);
-            IXLWorksheet worksheet;
-            worksheet = wbook.Worksheet(1);
-            var rowCnt = worksheet.RowCount();
+            XLWorkbook wbook = null;
             try
             {
+                wbook = new XLWorkbook(fileName);
+                IXLWorksheet worksheet;
+                worksheet = wbook.Worksheet(1);
+                var rowCnt = worksheet.RowCount();
                 bilingDitaales curentbil = new bilingDitaales();
                 List<bilingDitaales> addList = new List<bilingDitaales>();
                 List<bilingDitaales> removeList = new List<bilingDitaales>();
@@ -305,7 +306,7 @@ namespace Windows
 
                             // Non-numeric text in the monthly amount or the shekel cell throws and
                             // aborts the import at that row.
-                            curentbil.Limit_amount_add = (worksheet.Row(i).Cell(6).Value == null ? 0 : int.Parse(worksheet.Row(i).Cell(6).Value.ToString()));
+                            curentbil.Limit_amount_add = (worksheet.Row(i).Cell(6).Value == null ? 0 : double.Parse(worksheet.Row(i).Cell(6).Value.ToString()));
                             curentbil.Id = worksheet.Row(i).Cell(2).Value == null ? "" : worksheet.Row(i).Cell(2).Value.ToString();
                             curentbil.Num_card = worksheet.Row(i).Cell(7).Value == null ? "" : worksheet.Row(i).Cell(7).Value.ToString();
                             curentbil.Comment = worksheet.Row(i).Cell(8).Value == null ? "" : worksheet.Row(i).Cell(8).Value.ToString();
@@ -400,9 +401,10 @@ namespace Windows
             }
             catch (Exception ex)
             {
-                // A lost connection to the phone server triggers a new login only; the import is
-                // not repeated.
+                // A lost connection to the phone server is told to the user and triggers a new
+                // login; the import is not repeated.
                 if (ex.Message.Contains("action: not connected")){
+                    MessageBox.Show("העדכון נכשל. נסה שנית");
                     try
                     {
                         var win = Window.GetWindow(main) as PageSwitcher;
@@ -414,7 +416,7 @@ namespace Windows
                     // The third word of the duplicate-key message is taken as the conflicting
                     // value.
                     MessageBox.Show("מספר כרטיס "+ex.Message.Split(' ').ToList()[2]+" כבר קיים בחר מספר כרטיס אחר");
-                    Global.Bilings.Where(x=>x.Ext== ex.Message.Split(' ').ToList()[2]).FirstOrDefault().Num_card = "";
+                    Global.Bilings.Where(x=>x.Num_card== ex.Message.Split(' ').ToList()[2].Trim('\'')).FirstOrDefault().Num_card = "";
                 }
                 else
                 {
@@ -422,6 +424,11 @@ namespace Windows
                   
                 }
 
+            }
+            finally
+            {
+                if (wbook != null)
+                    wbook.Dispose();
             }
         }
 
@@ -610,6 +617,10 @@ namespace Windows
                 Global.Bilings = bilingDitaales.addAllUsers(Global.Bilings, users);
                 DataGridCollection = CollectionViewSource.GetDefaultView(Global.Bilings);
                 DataGridCollection.Filter = Filter;
+                DataGridCollection.SortDescriptions.Add(new SortDescription
+                   ("Select", ListSortDirection.Descending));
+                DataGridCollection.SortDescriptions.Add(
+                  new SortDescription("Ext", ListSortDirection.Ascending));
                 ChecdedRecords = new List<bilingDitaales>();
                 GetUsers();
                 mesege.Text = "כל דקה עולה: " + Global.campnyDitalesGlobal.NumSecon + " שקל";
@@ -659,7 +670,7 @@ namespace Windows
 
 
                             var tbl = df.getBilling();
-                            Global.Bilings = bilingDitaales.ConvertFromTblToBilling(tbl, users);
+                            Global.Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(tbl, users), users);
 
                         }
                     }
@@ -675,6 +686,7 @@ namespace Windows
             {
                 if (ex.Message.Contains("action: not connected"))
                 {
+                    MessageBox.Show("העדכון נכשל. נסה שנית");
                     try
                     {
                         var win = Window.GetWindow(main) as PageSwitcher;
@@ -719,7 +731,7 @@ namespace Windows
                 {
                     df.insertBiling(selctedBilingDitaales);
                     var tbl = df.getBilling();
-                    Global.Bilings = bilingDitaales.ConvertFromTblToBilling(tbl, users);
+                    Global.Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(tbl, users), users);
                 }
                 else
                 {
@@ -727,7 +739,7 @@ namespace Windows
                     {
                         df.DeleteBiling(selctedBilingDitaales);
                         var tbl = df.getBilling();
-                        Global.Bilings = bilingDitaales.ConvertFromTblToBilling(tbl, users);
+                        Global.Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(tbl, users), users);
                     }
                     else {
                         selctedBilingDitaales.Select = true;
