@@ -43,11 +43,11 @@ namespace Windows.windows
             this.page = page;
            
        
-            page.manager.QueueParams += new QueueParamsEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueParams += new QueueParamsEventHandler(manager_QueueParams);
 
-            page.manager.QueueEntry += new QueueEntryEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueEntry += new QueueEntryEventHandler(manager_QueueEntry);
 
-            page.manager.QueueMember += new QueueMemberEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueMember += new QueueMemberEventHandler(manager_QueueMember);
 
             page.manager.QueueMemberStatus += new QueueMemberStatusEventHandler(manager_QueueMemberStatus);
 
@@ -169,7 +169,7 @@ namespace Windows.windows
 
         }
 
-        internal void manager_QueueMemberStatus(object sender, QueueParamsEvent e)
+        internal void manager_QueueParams(object sender, QueueParamsEvent e)
         {
             try
             {
@@ -245,7 +245,7 @@ namespace Windows.windows
 
         }
 
-        internal void manager_QueueMemberStatus(object sender, QueueEntryEvent e)
+        internal void manager_QueueEntry(object sender, QueueEntryEvent e)
         {
 
             try
@@ -301,7 +301,7 @@ namespace Windows.windows
         }
 
 
-        internal void manager_QueueMemberStatus(object sender, QueueMemberEvent e)
+        internal void manager_QueueMember(object sender, QueueMemberEvent e)
         {
             try
             {
@@ -584,11 +584,11 @@ namespace Windows.windows
         {
             // The handlers are detached before the lists are nulled, so later manager events no
             // longer reach this window.
-            page.manager.QueueParams -= manager_QueueMemberStatus;
+            page.manager.QueueParams -= manager_QueueParams;
 
-            page.manager.QueueEntry -= manager_QueueMemberStatus;
+            page.manager.QueueEntry -= manager_QueueEntry;
 
-            page.manager.QueueMember -= manager_QueueMemberStatus;
+            page.manager.QueueMember -= manager_QueueMember;
 
             page.manager.QueueMemberStatus -= manager_QueueMemberStatus;
             // The timer is stopped so que_get_data no longer fires after close.
