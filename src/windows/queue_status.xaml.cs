@@ -216,7 +216,7 @@ namespace Windows.windows
                                 }
                             }
                             ques.AnsweredCalls = e.Completed.ToString();
-                            ques.AverageHoldTime = Actions.Convert(int.Parse(e.Holdtime.ToString()));
+                            ques.AverageHoldTime = Actions.Convert(e.Holdtime);
                             // The display key is "number-name", for example "600-Sales". Later
                             // lookups match on Contains(e.Queue) against this key. First() throws
                             // when the queue is absent from Global.ques, and the outer catch then
