@@ -318,8 +318,7 @@ namespace Windows.windows
 
 
 
-                            ManagerResponse channels = new ManagerResponse();
-                            channels = page.manager.SendAction(new CommandAction("core show channels verbose"));
+                            ManagerResponse channels = page.manager.SendAction(new CommandAction("core show channels verbose"));
                             // The extension is the text between character 6 and '@'. For example,
                             // "Local/201@from-queue/n" gives "201". Agents are matched on the part
                             // of AgansetId before '-'.
