@@ -131,8 +131,8 @@ namespace Windows {
 
         void saveResponce() {
             string itemHostName = setupDitales.Ip;
-            string itemSsh = global::global.Global.curentUsers.Ssh;
-            string itemPort = global::global.Global.curentPaswords.Ssh;
+            string sshUser = global::global.Global.curentUsers.Ssh;
+            string sshPassword = global::global.Global.curentPaswords.Ssh;
             int port;
             if (!int.TryParse(global::global.Global.curentPorts.Ssh, out port)) port = 22;
 
@@ -150,7 +150,7 @@ namespace Windows {
                 // Invariant culture keeps the slashes as literal '/' separators in year/month/day
                 // order whatever the user's locale is.
                 string date = call.Date.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
-                global::global.Global.DownloadRecording(itemHostName, port, itemSsh, itemPort, date, call.Recordingfile, Answer);
+                global::global.Global.DownloadRecording(itemHostName, port, sshUser, sshPassword, date, call.Recordingfile, Answer);
                 // Each increment runs on the UI thread and advances the bar by one, up to the item
                 // count set as Maximum.
                 Application.Current.Dispatcher.Invoke(new Action(() => { progressBar.Value++; }));
@@ -174,8 +174,8 @@ namespace Windows {
         void saveCall() {
             
             string itemHostName = setupDitales.Ip;
-            string itemSsh = global::global.Global.curentUsers.Ssh;
-            string itemPort = global::global.Global.curentPaswords.Ssh;
+            string sshUser = global::global.Global.curentUsers.Ssh;
+            string sshPassword = global::global.Global.curentPaswords.Ssh;
             int port;
             if (!int.TryParse(global::global.Global.curentPorts.Ssh, out port)) port = 22;
 
@@ -187,7 +187,7 @@ namespace Windows {
                 Answer = Answer.Remove(Answer.Length - 1);
             foreach (global::global.CallDetails call in selectedCallDetails) {
                 string date = call.Date.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
-                global::global.Global.DownloadRecording(itemHostName, port, itemSsh, itemPort, date, call.Recordingfile, Answer);
+                global::global.Global.DownloadRecording(itemHostName, port, sshUser, sshPassword, date, call.Recordingfile, Answer);
                 Application.Current.Dispatcher.Invoke(new Action(() => { progressBar.Value++; }));
             }
             int countItems = 0;
