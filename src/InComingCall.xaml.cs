@@ -16,7 +16,7 @@ namespace Windows
     /// </summary>
     public partial class InComingCall
     {
-        DispatcherTimer updateBranchTimer = null;
+        DispatcherTimer closeTimer = null;
         private int Time;
         public InComingCall(string inCamTx, int time)
         {
@@ -33,7 +33,7 @@ namespace Windows
                     this.Width = size.Width + 50;
                     Window_Loaded(this, new RoutedEventArgs());
                 }
-                bBTTemplate_Click(new object(), new EventArgs());
+                StartCloseTimer(new object(), new EventArgs());
 
                 var curDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 x.Source = new System.Windows.Controls.Image { Source = new BitmapImage(new Uri(curDir + "\\Items\\x.jpg")) }.Source;
@@ -56,14 +56,14 @@ namespace Windows
 
             return new Size(formattedText.Width, formattedText.Height);
         }
-        void bBTTemplate_Click(object sender, EventArgs e)
+        void StartCloseTimer(object sender, EventArgs e)
         {
             try
             {
-                updateBranchTimer = new DispatcherTimer();
-                updateBranchTimer.Tick += new EventHandler(update_Timer_Tick);
-                updateBranchTimer.Interval = TimeSpan.FromSeconds(Time);
-                updateBranchTimer.Start();
+                closeTimer = new DispatcherTimer();
+                closeTimer.Tick += new EventHandler(closeTimer_Tick);
+                closeTimer.Interval = TimeSpan.FromSeconds(Time);
+                closeTimer.Start();
             }
 
             catch (Exception x)
@@ -71,12 +71,12 @@ namespace Windows
                 System.Windows.MessageBox.Show(x.Message);
             }
         }
-        void update_Timer_Tick(object sender, EventArgs e)
+        void closeTimer_Tick(object sender, EventArgs e)
         {
             try
             {
-                updateBranchTimer.Stop();
-                updateBranchTimer = null;
+                closeTimer.Stop();
+                closeTimer = null;
                 this.Close();
             }
             catch (Exception x)
