@@ -43,11 +43,11 @@ namespace Windows.windows
             this.page = page;
            
        
-            page.manager.QueueParams += new QueueParamsEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueParams += new QueueParamsEventHandler(manager_QueueParams);
 
-            page.manager.QueueEntry += new QueueEntryEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueEntry += new QueueEntryEventHandler(manager_QueueEntry);
 
-            page.manager.QueueMember += new QueueMemberEventHandler(manager_QueueMemberStatus);
+            page.manager.QueueMember += new QueueMemberEventHandler(manager_QueueMember);
 
             page.manager.QueueMemberStatus += new QueueMemberStatusEventHandler(manager_QueueMemberStatus);
 
@@ -169,7 +169,7 @@ namespace Windows.windows
 
         }
 
-        internal void manager_QueueMemberStatus(object sender, QueueParamsEvent e)
+        internal void manager_QueueParams(object sender, QueueParamsEvent e)
         {
             try
             {
@@ -216,7 +216,7 @@ namespace Windows.windows
                                 }
                             }
                             ques.AnsweredCalls = e.Completed.ToString();
-                            ques.AverageHoldTime = Actions.Convert(int.Parse(e.Holdtime.ToString()));
+                            ques.AverageHoldTime = Actions.Convert(e.Holdtime);
                             // The display key is "number-name", for example "600-Sales". Later
                             // lookups match on Contains(e.Queue) against this key. First() throws
                             // when the queue is absent from Global.ques, and the outer catch then
@@ -245,7 +245,7 @@ namespace Windows.windows
 
         }
 
-        internal void manager_QueueMemberStatus(object sender, QueueEntryEvent e)
+        internal void manager_QueueEntry(object sender, QueueEntryEvent e)
         {
 
             try
@@ -301,7 +301,7 @@ namespace Windows.windows
         }
 
 
-        internal void manager_QueueMemberStatus(object sender, QueueMemberEvent e)
+        internal void manager_QueueMember(object sender, QueueMemberEvent e)
         {
             try
             {
@@ -318,8 +318,7 @@ namespace Windows.windows
 
 
 
-                            ManagerResponse channels = new ManagerResponse();
-                            channels = page.manager.SendAction(new CommandAction("core show channels verbose"));
+                            ManagerResponse channels = page.manager.SendAction(new CommandAction("core show channels verbose"));
                             // The extension is the text between character 6 and '@'. For example,
                             // "Local/201@from-queue/n" gives "201". Agents are matched on the part
                             // of AgansetId before '-'.
@@ -584,11 +583,11 @@ namespace Windows.windows
         {
             // The handlers are detached before the lists are nulled, so later manager events no
             // longer reach this window.
-            page.manager.QueueParams -= manager_QueueMemberStatus;
+            page.manager.QueueParams -= manager_QueueParams;
 
-            page.manager.QueueEntry -= manager_QueueMemberStatus;
+            page.manager.QueueEntry -= manager_QueueEntry;
 
-            page.manager.QueueMember -= manager_QueueMemberStatus;
+            page.manager.QueueMember -= manager_QueueMember;
 
             page.manager.QueueMemberStatus -= manager_QueueMemberStatus;
             // The timer is stopped so que_get_data no longer fires after close.
