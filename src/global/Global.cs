@@ -31,7 +31,7 @@ namespace @global
             filterReports = FilterReport.ConvertFromTblToFilterReport(df.GetFilterReport());
             Offices = Office.ConvertFromTblToOffice(df.GetOffices());
             Bilings = bilingDitaales.addAllUsers(bilingDitaales.ConvertFromTblToBilling(df.getBilling(), users), users);
-            groups = telphonRecordGroups.ConvertFromTblToBlocking_numbers(df.GetTelephonBoockGroup());
+            groups = telphonRecordGroups.ConvertFromTblToGroups(df.GetTelephonBoockGroup());
             campnyDitalesGlobal = CampnyDitales.ConvertFromTblToCampnyDitales(df.GetCampnyDitales());
             getAllPrivilege();
             pages = VisualPage.ConvertFromTblToPages(df.GetPages());

@@ -9,7 +9,7 @@ namespace @global
         public int Id { get; set; }
         public string Name { get; set; }
 
-        public static List<telphonRecordGroups> ConvertFromTblToBlocking_numbers(DataTable tbl)
+        public static List<telphonRecordGroups> ConvertFromTblToGroups(DataTable tbl)
         {
             List<telphonRecordGroups> groups = new List<telphonRecordGroups>();
             foreach (DataRow row in tbl.Rows)

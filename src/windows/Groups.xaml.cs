@@ -157,7 +157,7 @@ namespace Windows.windows
         public void setNumbers()
         {
             pr = new groups();
-            Global.groups = telphonRecordGroups.ConvertFromTblToBlocking_numbers(Global.df.GetTelephonBoockGroup());
+            Global.groups = telphonRecordGroups.ConvertFromTblToGroups(Global.df.GetTelephonBoockGroup());
             foreach (telphonRecordGroups everyNo in Global.groups)
                 pr.Add(everyNo);
 
