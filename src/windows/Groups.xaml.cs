@@ -15,7 +15,7 @@ using System.IO;
 namespace Windows.windows
 {
     /// <summary>
-    /// Observable list that the groups grid binds to. setNumbers rebuilds it on every refresh.
+    /// Observable list that the groups grid binds to. setGroups rebuilds it on every refresh.
     /// </summary>
     public class groups : ObservableCollection<telphonRecordGroups>
     {
@@ -33,7 +33,7 @@ namespace Windows.windows
         {
             InitializeComponent();
             this.page = page;
-            setNumbers();
+            setGroups();
             string exePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             this.IfIsAdd = false;
         }
@@ -100,7 +100,7 @@ namespace Windows.windows
                         IfIsAdd = false;
                         // Reloads even when the name was refused, so the grid goes back to what
                         // the database holds and the rejected row disappears.
-                        setNumbers();
+                        setGroups();
                         dataGrid1.CanUserAddRows = false;
                     }
                     else// אם הגיע מהכפתור עריכה
@@ -114,7 +114,7 @@ namespace Windows.windows
                             Global.df.UpdateTelephonBoockGroup(dataGrid1.SelectedItem as telphonRecordGroups);
                         }
 
-                        setNumbers();
+                        setGroups();
                     }
                 }
             }
@@ -138,7 +138,7 @@ namespace Windows.windows
                     else
                     {
                         Global.df.DeleteTelephonBoockGroup(dataGrid1.SelectedItem as telphonRecordGroups);
-                       setNumbers();                      
+                       setGroups();                      
                     }
         
                 }
@@ -154,12 +154,12 @@ namespace Windows.windows
         /// the grid. It then refreshes the parent page, so every change here also updates that
         /// page's groups.
         /// </summary>
-        public void setNumbers()
+        public void setGroups()
         {
             pr = new groups();
             Global.groups = telphonRecordGroups.ConvertFromTblToGroups(Global.df.GetTelephonBoockGroup());
-            foreach (telphonRecordGroups everyNo in Global.groups)
-                pr.Add(everyNo);
+            foreach (telphonRecordGroups group in Global.groups)
+                pr.Add(group);
 
             DataGridCollection = CollectionViewSource.GetDefaultView(pr);
             dataGrid1.ItemsSource = DataGridCollection;
