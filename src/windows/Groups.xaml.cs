@@ -34,7 +34,6 @@ namespace Windows.windows
             InitializeComponent();
             this.page = page;
             setGroups();
-            string exePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             this.IfIsAdd = false;
         }
      
