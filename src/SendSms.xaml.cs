@@ -69,14 +69,14 @@ namespace Windows
 
                     MessageOptions messageOption = MessageOptions.Regular;
 
-                    int numfot = 160;
+                    int singleMessageLength = 160;
                     // A Hebrew letter anywhere in the message lowers the single-message limit from
                     // 160 to 70 characters, so a 71-character Hebrew text is sent as concatenated.
                     if (Regex.IsMatch(msg, "(?=.*[א-ת])+"))
-                        numfot = 70;
+                        singleMessageLength = 70;
 
 
-                    if (msg.Length > numfot)
+                    if (msg.Length > singleMessageLength)
                     {
                         messageOption = MessageOptions.Concatenated;
                     }
