@@ -146,7 +146,7 @@ namespace WpfApplication3.Windows
                 DataGridCollection = CollectionViewSource.GetDefaultView(Global.Templates);
                 // A new item in the view also sets the insert flag, so rows added directly in the
                 // grid are inserted.
-                DataGridCollection.CollectionChanged += Drivers_CollectionChanged;
+                DataGridCollection.CollectionChanged += Templates_CollectionChanged;
                 dataGrid1.ItemsSource = DataGridCollection;
                 IfIsAdd = false;
 
@@ -196,7 +196,7 @@ namespace WpfApplication3.Windows
                 else e.Cancel = true;
             }
         }
-        private void Drivers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        private void Templates_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
