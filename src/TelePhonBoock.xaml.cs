@@ -104,16 +104,16 @@ namespace Windows
         public void SetGroups()
         {
 
-            Dictionary<string, object> i = new Dictionary<string, object>();
+            Dictionary<string, object> groupIds = new Dictionary<string, object>();
 
             foreach (telphonRecordGroups x in Global.groups)
             {
-                if (i.Where(p => p.Key == x.Name).Count() <= 0)
+                if (groupIds.Where(p => p.Key == x.Name).Count() <= 0)
                 {
-                    i.Add(x.Name, x.Id);
+                    groupIds.Add(x.Name, x.Id);
                 }
             }
-            glbalGroups.ItemsSource = i;
+            glbalGroups.ItemsSource = groupIds;
 
         }
         /// <summary>
@@ -382,13 +382,13 @@ namespace Windows
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            string con = "";
+            string mobileNumbers = "";
             foreach (PhoneRecord phone in ChecdedRecords)
-                con += con == "" ? (phone.Phone2 != "" ? phone.Phone2 : "") : (phone.Phone2 != "" ? "," + phone.Phone2 : "");
+                mobileNumbers += mobileNumbers == "" ? (phone.Phone2 != "" ? phone.Phone2 : "") : (phone.Phone2 != "" ? "," + phone.Phone2 : "");
             try
             {
                 // Create an instance of a user control
-                SendSms c = new SendSms(con);
+                SendSms c = new SendSms(mobileNumbers);
                 Grid.SetRow(c, 4);
                 // Add the user control to the parent grid
                 Page.myGrid.Children.Add(c);
