@@ -23,7 +23,7 @@ namespace Windows.windows
     }
     public partial class Groups : Window
     {
-        groups pr;
+        groups groupList;
         TelePhonBoock page;
         /// <summary>
         /// Loads the groups at once. page is told to reload its own groups after every change made
@@ -86,10 +86,10 @@ namespace Windows.windows
                 {
                     if (IfIsAdd)
                     {
-                        // The edited row is already inside pr. A count of 2 therefore means
+                        // The edited row is already inside groupList. A count of 2 therefore means
                         // another group already has this name, and the row is not written. The
                         // comparison is exact and case-sensitive.
-                        if (pr.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
+                        if (groupList.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
                             MessageBox.Show("קבוצה קיימת");
                         else
                         {
@@ -106,7 +106,7 @@ namespace Windows.windows
                     {
                         // Same duplicate rule for an edit of an existing row. A name that matches
                         // only the row itself counts once and is saved.
-                        if (pr.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
+                        if (groupList.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
                             MessageBox.Show("קבוצה קיימת");
                         else
                         {
@@ -155,12 +155,12 @@ namespace Windows.windows
         /// </summary>
         public void setGroups()
         {
-            pr = new groups();
+            groupList = new groups();
             Global.groups = telphonRecordGroups.ConvertFromTblToGroups(Global.df.GetTelephonBoockGroup());
             foreach (telphonRecordGroups group in Global.groups)
-                pr.Add(group);
+                groupList.Add(group);
 
-            DataGridCollection = CollectionViewSource.GetDefaultView(pr);
+            DataGridCollection = CollectionViewSource.GetDefaultView(groupList);
             dataGrid1.ItemsSource = DataGridCollection;
             page.SetGroups();
         }
