@@ -15,7 +15,7 @@ using System.IO;
 namespace Windows.windows
 {
     /// <summary>
-    /// Observable list that the groups grid binds to. setNumbers rebuilds it on every refresh.
+    /// Observable list that the groups grid binds to. setGroups rebuilds it on every refresh.
     /// </summary>
     public class groups : ObservableCollection<telphonRecordGroups>
     {
@@ -23,7 +23,7 @@ namespace Windows.windows
     }
     public partial class Groups : Window
     {
-        groups pr;
+        groups groupList;
         TelePhonBoock page;
         /// <summary>
         /// Loads the groups at once. page is told to reload its own groups after every change made
@@ -33,8 +33,7 @@ namespace Windows.windows
         {
             InitializeComponent();
             this.page = page;
-            setNumbers();
-            string exePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            setGroups();
             this.IfIsAdd = false;
         }
      
@@ -87,10 +86,10 @@ namespace Windows.windows
                 {
                     if (IfIsAdd)
                     {
-                        // The edited row is already inside pr. A count of 2 therefore means
+                        // The edited row is already inside groupList. A count of 2 therefore means
                         // another group already has this name, and the row is not written. The
                         // comparison is exact and case-sensitive.
-                        if (pr.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
+                        if (groupList.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
                             MessageBox.Show("קבוצה קיימת");
                         else
                         {
@@ -100,21 +99,21 @@ namespace Windows.windows
                         IfIsAdd = false;
                         // Reloads even when the name was refused, so the grid goes back to what
                         // the database holds and the rejected row disappears.
-                        setNumbers();
+                        setGroups();
                         dataGrid1.CanUserAddRows = false;
                     }
                     else// אם הגיע מהכפתור עריכה
                     {
                         // Same duplicate rule for an edit of an existing row. A name that matches
                         // only the row itself counts once and is saved.
-                        if (pr.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
+                        if (groupList.Where(x => x.Name == (dataGrid1.SelectedItem as telphonRecordGroups).Name).Count() == 2)
                             MessageBox.Show("קבוצה קיימת");
                         else
                         {
                             Global.df.UpdateTelephonBoockGroup(dataGrid1.SelectedItem as telphonRecordGroups);
                         }
 
-                        setNumbers();
+                        setGroups();
                     }
                 }
             }
@@ -138,7 +137,7 @@ namespace Windows.windows
                     else
                     {
                         Global.df.DeleteTelephonBoockGroup(dataGrid1.SelectedItem as telphonRecordGroups);
-                       setNumbers();                      
+                       setGroups();                      
                     }
         
                 }
@@ -154,14 +153,14 @@ namespace Windows.windows
         /// the grid. It then refreshes the parent page, so every change here also updates that
         /// page's groups.
         /// </summary>
-        public void setNumbers()
+        public void setGroups()
         {
-            pr = new groups();
-            Global.groups = telphonRecordGroups.ConvertFromTblToBlocking_numbers(Global.df.GetTelephonBoockGroup());
-            foreach (telphonRecordGroups everyNo in Global.groups)
-                pr.Add(everyNo);
+            groupList = new groups();
+            Global.groups = telphonRecordGroups.ConvertFromTblToGroups(Global.df.GetTelephonBoockGroup());
+            foreach (telphonRecordGroups group in Global.groups)
+                groupList.Add(group);
 
-            DataGridCollection = CollectionViewSource.GetDefaultView(pr);
+            DataGridCollection = CollectionViewSource.GetDefaultView(groupList);
             dataGrid1.ItemsSource = DataGridCollection;
             page.SetGroups();
         }
