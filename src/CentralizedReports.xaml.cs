@@ -154,7 +154,7 @@ namespace Windows
         private void GetUsers()
         {
             var d = new Dictionary<string, object>();
-            users = User.ConvertFromTblToque(Global.df.GetExtension());
+            users = User.ConvertFromTblToUser(Global.df.GetExtension());
             users = users.OrderBy(x => Int32.Parse(x.Extension)).ToList();
             foreach (var item2 in users)
             {

@@ -51,7 +51,7 @@ namespace Windows
                 df = Global.df;
                 setupDitales = campny;
                 var tbl = df.getBilling();
-                users = User.ConvertFromTblToque(df.GetExtension());
+                users = User.ConvertFromTblToUser(df.GetExtension());
                 // Rows from the billing table come first; addAllUsers then adds the extensions
                 // that have no billing row, so every extension appears once in the grid.
                 Global.Bilings = bilingDitaales.ConvertFromTblToBilling(tbl, users);
@@ -612,7 +612,7 @@ namespace Windows
 
 
                 var tbl = df.getBilling();
-                users = User.ConvertFromTblToque(df.GetExtension());
+                users = User.ConvertFromTblToUser(df.GetExtension());
                 Global.Bilings = bilingDitaales.ConvertFromTblToBilling(tbl, users);
                 Global.Bilings = bilingDitaales.addAllUsers(Global.Bilings, users);
                 DataGridCollection = CollectionViewSource.GetDefaultView(Global.Bilings);

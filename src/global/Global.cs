@@ -26,7 +26,7 @@ namespace @global
         /// <summary>Loads every list that the screens read after connect and login.</summary>
         public static void getData()
         {
-            users = User.ConvertFromTblToque(df.GetExtension());
+            users = User.ConvertFromTblToUser(df.GetExtension());
             ques = Que.ConvertFromTblToque(df.Getques());
             filterReports = FilterReport.ConvertFromTblToFilterReport(df.GetFilterReport());
             Offices = Office.ConvertFromTblToOffice(df.GetOffices());

@@ -21,7 +21,7 @@ namespace @global
             Name = name;
         }
 
-        public static List<User> ConvertFromTblToque(DataTable tbl)
+        public static List<User> ConvertFromTblToUser(DataTable tbl)
         {
             List<User> users = new List<User>();
             foreach (DataRow row in tbl.Rows)

@@ -46,7 +46,7 @@ namespace DialQuadetro.Tests
             Global.df.EditBiling(biling, date);
             Global.df.insertLimitHistory(new ext_limit_history(3660, "billing-test", date, "דנה"));
 
-            var saved = bilingDitaales.ConvertFromTblToBilling(Global.df.getBilling(), Global.users = User.ConvertFromTblToque(Global.df.GetExtension())).Single(b => b.Ext == "9701");
+            var saved = bilingDitaales.ConvertFromTblToBilling(Global.df.getBilling(), Global.users = User.ConvertFromTblToUser(Global.df.GetExtension())).Single(b => b.Ext == "9701");
             Assert.Equal(date, saved.Date);
             Assert.Equal(3660, saved.BilSec);
             Assert.Equal(30.5, saved.Limit_amount_add);
@@ -85,7 +85,7 @@ namespace DialQuadetro.Tests
             Prepare();
             Global.df.UpdateExtnshion("משה", "4321", "9701");
             Global.df.UpdateExtnshions(new[] { new User("9702", "8765", "Yossi") }.ToList());
-            var users = User.ConvertFromTblToque(Global.df.GetExtension());
+            var users = User.ConvertFromTblToUser(Global.df.GetExtension());
             Assert.Equal("משה", users.Single(u => u.Extension == "9701").Name);
             Assert.Equal("4321", users.Single(u => u.Extension == "9701").Password);
             Assert.Equal("Yossi", users.Single(u => u.Extension == "9702").Name);

@@ -27,7 +27,7 @@ namespace DialQuadetro.Tests
         {
             Pbx.Sql("INSERT INTO asterisk.users VALUES ('101', '', 'דנה'), ('102', '', 'אבי'), ('103', '', 'רות')");
             Pbx.Sql("INSERT INTO asterisk.queues_config VALUES ('400', 'מכירות')");
-            Global.users = User.ConvertFromTblToque(Global.df.GetExtension());
+            Global.users = User.ConvertFromTblToUser(Global.df.GetExtension());
             Leg(day.AddHours(9), "0501234567", "Moshe", "400", "ext-queues", "SIP/trunk-001", "Local/102@from-queue-0001;1", "Queue", "400,t,,,300", 20, 0, "NO ANSWER", "A1", "035551234");
             Leg(day.AddHours(9), "0501234567", "Moshe", "400", "ext-queues", "SIP/trunk-001", "Local/101@from-queue-0002;1", "Queue", "400,t,,,300", 100, 75, "ANSWERED", "A1", "035551234", "", "q-400-A1.wav");
             Leg(day.AddHours(10), "0529999999", "", "400", "ext-queues", "SIP/trunk-002", "", "Queue", "400,t,,,300", 45, 45, "ANSWERED", "B1", "035551234");
