@@ -71,7 +71,7 @@ namespace DialQuadetro.Tests
             Global.createTables("asterisk");
             Pbx.Sql("DELETE FROM asterisk.privileges WHERE User = 't3remembered'");
             Global.df.insertPrivilege(new Privilege { User = "t3remembered", Pass = "pw", PhysicalExt = "105", Visual_Page = "sms", TimeForInCamingCall = 7 });
-            Global.df.updateCurebetPrivilege("t3remembered", "pw", true);
+            Global.df.updateCurrentPrivilege("t3remembered", "pw", true);
 
             Global.setupDetails = new SetupDitales();
             SshAccess(null, null, null);
@@ -88,7 +88,7 @@ namespace DialQuadetro.Tests
             Assert.Equal(7, Global.currentPrivilege.TimeForInCamingCall);
 
             // Not remembered; and a user no longer on the PBX keeps only the name and password.
-            Global.df.updateCurebetPrivilege("t3gone", "x", false);
+            Global.df.updateCurrentPrivilege("t3gone", "x", false);
             Global.getCurrentPrivilege();
             Assert.Equal(new object[] { "t3gone", "x", false, "" }, new object[] { Global.currentPrivilege.User,
                 Global.currentPrivilege.Pass, Global.currentPrivilege.Select, Global.currentPrivilege.Visual_Page });

@@ -54,7 +54,7 @@ namespace WpfApplication3.@global
         }
 
         /// <summary>Remembers the last login in the local file.</summary>
-        public void updateCurebetPrivilege(string user, string pass, bool remember)
+        public void updateCurrentPrivilege(string user, string pass, bool remember)
         {
             if (LocalQuery("SELECT UserName FROM CurrentPrivilege").Rows.Count == 0)
                 LocalExecute("INSERT INTO CurrentPrivilege (UserName, Pass, RememberMe) VALUES (?, ?, ?)", user, pass, remember ? 1 : 0);
