@@ -93,7 +93,7 @@ namespace Windows
                 {
                     if (Global.currentPrivilege.User != username || Global.currentPrivilege.Pass != password || Global.currentPrivilege.Select!=_rememberMe || Global.currentPrivilege == null)
                     {
-                        Global.df.updateCurrentPrivilege(username, password, bool.Parse(_rememberMe.ToString()));
+                        Global.df.updateCurrentPrivilege(username, password, _rememberMe);
                         Global.currentPrivilege = Privilege.ConvertFromTblToCurentPrivlage(Global.df.GetCurrentPrivilege());
                         
                     }

@@ -89,8 +89,7 @@ namespace Windows
                 i++;
                 rd = new RowDefinition { Height = new System.Windows.GridLength(140, System.Windows.GridUnitType.Pixel) };
                 Gmain.RowDefinitions.Add(rd);
-                BitmapImage b = new BitmapImage(new Uri(path + "\\Items\\home1.jpg"));
-                Home.Source = b;
+                Home.Source = new BitmapImage(new Uri(path + "\\Items\\home1.jpg"));
                 Grid.SetRow(BHome, i);
 
             }

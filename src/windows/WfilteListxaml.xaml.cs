@@ -100,7 +100,7 @@ namespace Windows.windows {
                             // row. This covers numbers already stored and numbers repeated in the
                             // file. For example, with "0501" stored and the file holding "0501",
                             // "0502", "0502", c is 3, errors is 2 and only "0502" is sent.
-                            dic.Add(new StringBuilder(RemoveExtraText(range.Cells[i, 1].Value.ToString())).ToString(), 1);
+                            dic.Add(RemoveExtraText(range.Cells[i, 1].Value.ToString()), 1);
                         }
                         catch (System.Exception ex)
                         {
