@@ -344,9 +344,9 @@ namespace Windows
             try
             {
                 PageSwitcher pageSwitcher = Window.GetWindow(this) as PageSwitcher;
-                SetingsScruty telephonHotLock = new SetingsScruty(true);
-                Grid.SetRow(telephonHotLock, 4);
-                pageSwitcher.myGrid.Children.Add(telephonHotLock);
+                SetingsScruty setingsScruty = new SetingsScruty(true);
+                Grid.SetRow(setingsScruty, 4);
+                pageSwitcher.myGrid.Children.Add(setingsScruty);
             }
             catch (Exception ex)
             {

@@ -92,15 +92,15 @@ namespace Windows
         {
             InitializeComponent();
             _nodeList = new ObservableCollection<Node>();
-            Dictionary<string, object> dict1 = new Dictionary<string, object>();
+            Dictionary<string, object> extensions = new Dictionary<string, object>();
             // Keys are extensions; when two users share one, the first user's name is kept.
-            foreach (var filterReport in global.Global.users)
+            foreach (var user in global.Global.users)
             {
-                if (dict1.Where(x => x.Key == filterReport.Extension).Count() <= 0)
-                    dict1.Add(filterReport.Extension, filterReport.Name);
+                if (extensions.Where(x => x.Key == user.Extension).Count() <= 0)
+                    extensions.Add(user.Extension, user.Name);
             }
             // The change callback runs DisplayInControl here while AllSelected is still unset.
-            ItemsSource = dict1;
+            ItemsSource = extensions;
             AllSelected = "כל השלוחות";
             // Second rebuild so the select-all entry carries its title.
             DisplayInControl();

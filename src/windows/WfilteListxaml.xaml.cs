@@ -23,8 +23,8 @@ namespace Windows.windows {
         public WfilteListxaml() {
             InitializeComponent();
             setNumbers();
-            string fredPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            Home.Source = new System.Windows.Controls.Image() { Source = new BitmapImage(new System.Uri(fredPath + "\\Items\\" + "home1.jpg")) }.Source;
+            string exePath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            Home.Source = new System.Windows.Controls.Image() { Source = new BitmapImage(new System.Uri(exePath + "\\Items\\" + "home1.jpg")) }.Source;
             IfIsAdd = false;
         }
 

@@ -38,10 +38,10 @@ namespace Windows.windows
 
             // The grid gets its own collection, so adding or removing rows does not change
             // Global.privileges directly.
-            @global.Privileges test = new @global.Privileges();
-            foreach (var player in @global.Global.privileges)
-                test.Add(player);
-            this.DataGridCollection = CollectionViewSource.GetDefaultView(test);
+            @global.Privileges gridPrivileges = new @global.Privileges();
+            foreach (var privilege in @global.Global.privileges)
+                gridPrivileges.Add(privilege);
+            this.DataGridCollection = CollectionViewSource.GetDefaultView(gridPrivileges);
             this.dataGrid1.ItemsSource = DataGridCollection;
         }
 
