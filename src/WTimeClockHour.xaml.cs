@@ -13,7 +13,7 @@ namespace Windows
                 base() {
             this.InitializeComponent();
             System.Collections.Generic.List<@global.UserForTimeClock> b = @global.UserForTimeClock.ConvertFromTblToUserForTimeClock(@global.Global.df.GetUsersFortimeclock());
-            this.timeClockInfo1 = @global.timeClockInfo.ConvertFromTblToUserForTimeClock(@global.Global.df.GetinfoFortimeclock(), b);
+            this.timeClockInfo1 = @global.timeClockInfo.ConvertFromTblToTimeClockInfo(@global.Global.df.GetinfoFortimeclock(), b);
             this.DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(timeClockInfo1);
             this.DataGridCollection.Filter = new System.Predicate<object>(this.Filter);
             this.DataGridCollection.SortDescriptions.Add(new System.ComponentModel.SortDescription("Date", System.ComponentModel.ListSortDirection.Ascending));

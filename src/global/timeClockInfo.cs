@@ -24,7 +24,7 @@ namespace @global
         /// opens a pair, an "out" closes the open pair or else stands in a pair of its own. Days past five pairs
         /// keep the first five. Rows of a user name that is not among users are left out.
         /// </summary>
-        public static List<timeClockInfo> ConvertFromTblToUserForTimeClock(DataTable tbl, List<UserForTimeClock> users)
+        public static List<timeClockInfo> ConvertFromTblToTimeClockInfo(DataTable tbl, List<UserForTimeClock> users)
         {
             List<timeClockInfo> infos = new List<timeClockInfo>();
             var days = tbl.Rows.Cast<DataRow>().GroupBy(row => new { User = row["UserName"].ToString(), Day = Convert.ToDateTime(row["Day"]).Date });

@@ -24,7 +24,7 @@ namespace DialQuadetro.Tests
 
         private static timeClockInfo Read(List<UserForTimeClock> users, string name, DateTime day)
         {
-            return timeClockInfo.ConvertFromTblToUserForTimeClock(Global.df.GetinfoFortimeclock(), users)
+            return timeClockInfo.ConvertFromTblToTimeClockInfo(Global.df.GetinfoFortimeclock(), users)
                 .Single(i => i.User.UserName == name && i.Date == day);
         }
 
