@@ -7,20 +7,20 @@ namespace Windows
     /// </summary>
     public partial class WTimeClockHour : System.Windows.Window {
         
-        private System.Collections.Generic.List<@global.timeClockInfo> timeClockInfo1 = new System.Collections.Generic.List<@global.timeClockInfo>();
+        private System.Collections.Generic.List<@global.timeClockInfo> timeClockInfos = new System.Collections.Generic.List<@global.timeClockInfo>();
         
         public WTimeClockHour() : 
                 base() {
             this.InitializeComponent();
-            System.Collections.Generic.List<@global.UserForTimeClock> b = @global.UserForTimeClock.ConvertFromTblToUserForTimeClock(@global.Global.df.GetUsersFortimeclock());
-            this.timeClockInfo1 = @global.timeClockInfo.ConvertFromTblToTimeClockInfo(@global.Global.df.GetinfoFortimeclock(), b);
-            this.DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(timeClockInfo1);
+            System.Collections.Generic.List<@global.UserForTimeClock> users = @global.UserForTimeClock.ConvertFromTblToUserForTimeClock(@global.Global.df.GetUsersFortimeclock());
+            this.timeClockInfos = @global.timeClockInfo.ConvertFromTblToTimeClockInfo(@global.Global.df.GetinfoFortimeclock(), users);
+            this.DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(timeClockInfos);
             this.DataGridCollection.Filter = new System.Predicate<object>(this.Filter);
             this.DataGridCollection.SortDescriptions.Add(new System.ComponentModel.SortDescription("Date", System.ComponentModel.ListSortDirection.Ascending));
             this.dataGrid1.ItemsSource = this.DataGridCollection;
             filterYearss();
             filtermounth();
-            filterWorkers(b);
+            filterWorkers(users);
         }
         
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -104,7 +104,7 @@ namespace Windows
                 // Rows are sorted by date before grouping, so each group's Info list stays in date
                 // order for the sheet. There is one group, and so one file, per user, month and
                 // year.
-                var query = (from timeinfo in timeClockInfo1.Where(timeinfo => this.Filter(timeinfo)).OrderBy(timeinfo => timeinfo.Date) group timeinfo by new {
+                var query = (from timeinfo in timeClockInfos.Where(timeinfo => this.Filter(timeinfo)).OrderBy(timeinfo => timeinfo.Date) group timeinfo by new {
                             User = timeinfo.User,
                             Month = timeinfo.Date.Month,
                             Year = timeinfo.Date.Year
@@ -136,10 +136,10 @@ namespace Windows
                     if (send) {
                         // The attachment reads back the file that was just written under the same
                         // path, so the export must complete before this line runs.
-                        System.Net.Mail.Attachment data2 = new System.Net.Mail.Attachment(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile)
+                        System.Net.Mail.Attachment attachment = new System.Net.Mail.Attachment(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile)
                                 + ("\\" + titel1));
-                        data2.ContentType = new System.Net.Mime.ContentType("application/vnd.ms-excel");
-                        @global.Actions.sendEmail(titel1, "", data.User.Mail, data2);
+                        attachment.ContentType = new System.Net.Mime.ContentType("application/vnd.ms-excel");
+                        @global.Actions.sendEmail(titel1, "", data.User.Mail, attachment);
                     }
                 }
                 // Explorer opens only for a plain export and only when at least one report was
@@ -163,8 +163,8 @@ namespace Windows
         }
         
         public void export_datagridview_to_closedXml(string excel_file, System.Collections.Generic.List<@global.timeClockInfo> infos, string titel, System.TimeSpan total) {
-            ClosedXML.Excel.XLWorkbook closedXML = new ClosedXML.Excel.XLWorkbook();
-            ClosedXML.Excel.IXLWorksheet ws = closedXML.Worksheets.Add("נוכחות");
+            ClosedXML.Excel.XLWorkbook workbook = new ClosedXML.Excel.XLWorkbook();
+            ClosedXML.Excel.IXLWorksheet ws = workbook.Worksheets.Add("נוכחות");
             ws.RightToLeft = true;
             try {
                 int c = 0;
@@ -194,11 +194,11 @@ namespace Windows
                 foreach (@global.timeClockInfo info in infos) {
                     c = 0;
                     ws.Cells((this.Column(c = c + 1) +  d)).Value = info.Date.Day;
-                    System.Globalization.CultureInfo AR = new System.Globalization.CultureInfo("he-IL");
+                    System.Globalization.CultureInfo hebrew = new System.Globalization.CultureInfo("he-IL");
                     // The date is written and parsed back both with he-IL, so day and month keep
                     // their places whatever the current culture. "ddd" then gives the short weekday
                     // name in the current culture.
-                    ws.Cells((this.Column(c = c + 1) +  d)).Value = System.DateTime.Parse(info.Date.ToString(AR), AR).ToString("ddd");
+                    ws.Cells((this.Column(c = c + 1) +  d)).Value = System.DateTime.Parse(info.Date.ToString(hebrew), hebrew).ToString("ddd");
                     foreach (System.Collections.Generic.List<string> item in info.TimesInOut) {
                         foreach (string attribute in item) {
                             if ((attribute.Length > 0) 
@@ -229,7 +229,7 @@ namespace Windows
                 // only at this point.
                 ws.Range("A1", "N1").Value = (titel + ("     סה\"כ ימי עבודה: " 
                                 + days));
-                closedXML.SaveAs(excel_file);
+                workbook.SaveAs(excel_file);
             }
             catch (System.Exception e) {
                 System.Windows.MessageBox.Show(e.Message);
@@ -356,7 +356,7 @@ namespace Windows
                 System.DateTime dayss = System.DateTime.MinValue;
                 if ((this._dataGridCollection != null)) {
                     this._dataGridCollection.Refresh();
-                    foreach (var item in timeClockInfo1) {
+                    foreach (var item in timeClockInfos) {
                         if (Filter(item)) {
                             totleTimeSpan = (totleTimeSpan + item.Totalhours);
                             foreach (System.Collections.Generic.List<string> attribute in item.TimesInOut) {
