@@ -433,8 +433,7 @@ namespace Windows
 		}
 		// The date stamp is what keeps the tick from topping up this item again in the same month.
 		item.Date = DateTime.Now;
-		DateTime time = DateTime.Now;
-		Global.df.EditBiling(item, time);
+		Global.df.EditBiling(item, DateTime.Now);
 	}
 
 	public void SendReportTimer()

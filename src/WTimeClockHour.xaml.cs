@@ -158,8 +158,7 @@ namespace Windows
         private string Column(int value) {
             // Maps 1 to 'A', through to 14 to 'N'. There are only single letters, so any value
             // above 26 does not give an Excel column name.
-            char c = System.Convert.ToChar((value + 64));
-            return c.ToString();
+            return System.Convert.ToChar((value + 64)).ToString();
         }
         
         public void export_datagridview_to_closedXml(string excel_file, System.Collections.Generic.List<@global.timeClockInfo> infos, string titel, System.TimeSpan total) {

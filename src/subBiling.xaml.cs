@@ -30,11 +30,11 @@ namespace Windows {
                             // The amount is converted to seconds per unit of NumSecon. For
                             // example, 30 with NumSecon 60 removes 30 seconds. A NumSecon of zero
                             // divides by zero.
-                            item.BilSec -= (int)Math.Round(((float.Parse(txtAnswer.Text) / ((float)@global.Global.campnyDitalesGlobal.NumSecon))) * 60);
+                            item.BilSec -= (int)Math.Round(((float.Parse(txtAnswer.Text) / @global.Global.campnyDitalesGlobal.NumSecon)) * 60);
                             @global.Global.df.EditBiling(item);
                             // The history entry records the same rounded value with its sign
                             // flipped, so it matches the deduction.
-                            @global.ext_limit_history ext_Limit_History = new @global.ext_limit_history((-1* (int)Math.Round(((float.Parse(txtAnswer.Text) / ((float)@global.Global.campnyDitalesGlobal.NumSecon)))*60)), @global.Global.currentPrivilege.User, DateTime.Now, item.Name);
+                            @global.ext_limit_history ext_Limit_History = new @global.ext_limit_history((-1* (int)Math.Round(((float.Parse(txtAnswer.Text) / @global.Global.campnyDitalesGlobal.NumSecon))*60)), @global.Global.currentPrivilege.User, DateTime.Now, item.Name);
                             @global.Global.df.insertLimitHistory(ext_Limit_History);
                         }
                     }
@@ -55,7 +55,7 @@ namespace Windows {
             {
                 // Any typed text that does not convert to an Int32 is rejected before it reaches
                 // the box.
-                int isNumber = Convert.ToInt32(e.Text);
+                Convert.ToInt32(e.Text);
             }
             catch
             {
