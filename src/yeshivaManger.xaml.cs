@@ -756,7 +756,7 @@ namespace Windows
 
         }
 
-        private void limit_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
+        private void Limit_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             FilterCollection();
         }
@@ -862,7 +862,7 @@ namespace Windows
         /// <summary>
         /// Shared text-changed handler for the card number and comment filters.
         /// </summary>
-        private void TilDate_SelectedDateChanged(object sender, TextChangedEventArgs e)
+        private void CardOrComment_TextChanged(object sender, TextChangedEventArgs e)
         {
             FilterCollection();
         }
