@@ -71,11 +71,11 @@ namespace Windows
 			
 			try
 			{
-				var d = obj as global::global.ext_limit_history;
+				var entry = obj as global::global.ext_limit_history;
 				// Compares whole days on both ends, so the range includes the full first and last
 				// day. A row that is not a history record, or an empty picker, throws and is
 				// hidden.
-				if ( d.Date.Date >= fromDate.SelectedDate.Value.Date & d.Date.Date <= TilDate.SelectedDate.Value.Date)
+				if ( entry.Date.Date >= fromDate.SelectedDate.Value.Date & entry.Date.Date <= TilDate.SelectedDate.Value.Date)
 				{
 
 					return true;

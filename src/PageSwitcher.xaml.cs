@@ -791,7 +791,7 @@ namespace Windows
             window.Show();
 
             //When the window closes, the associated thread should be stopped
-            window.Closed += (sneder, e) =>
+            window.Closed += (sender, e) =>
                 window.Dispatcher.InvokeShutdown();
 
             //Starts the window message pump.

@@ -651,8 +651,8 @@ namespace Windows
 
                             if (this.firstSum != selctedBilingDitaales.BilSec)
                             {
-                                var ext = new ext_limit_history(selctedBilingDitaales.BilSec - this.firstSum, Global.currentPrivilege.User, DateTime.Now, selctedBilingDitaales.Name);
-                                df.insertLimitHistory(ext);
+                                var entry = new ext_limit_history(selctedBilingDitaales.BilSec - this.firstSum, Global.currentPrivilege.User, DateTime.Now, selctedBilingDitaales.Name);
+                                df.insertLimitHistory(entry);
 
                             }
                             df.EditBiling(selctedBilingDitaales);
