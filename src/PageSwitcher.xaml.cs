@@ -433,8 +433,7 @@ namespace Windows
 		}
 		// The date stamp is what keeps the tick from topping up this item again in the same month.
 		item.Date = DateTime.Now;
-		DateTime time = DateTime.Now;
-		Global.df.EditBiling(item, time);
+		Global.df.EditBiling(item, DateTime.Now);
 	}
 
 	public void SendReportTimer()
@@ -792,7 +791,7 @@ namespace Windows
             window.Show();
 
             //When the window closes, the associated thread should be stopped
-            window.Closed += (sneder, e) =>
+            window.Closed += (sender, e) =>
                 window.Dispatcher.InvokeShutdown();
 
             //Starts the window message pump.
