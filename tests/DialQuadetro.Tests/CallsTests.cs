@@ -171,7 +171,7 @@ namespace DialQuadetro.Tests
         {
             Pbx.Prepare();
             Global.createTables("asterisk");
-            string name = "issue4-" + Guid.NewGuid().ToString("N");
+            string name = "filter-" + Guid.NewGuid().ToString("N");
             Global.df.InsertFilterReport(name, "400@101@", 3);
             FilterReport saved = FilterReport.ConvertFromTblToFilterReport(Global.df.GetFilterReport()).Single(x => x.Name == name);
             Assert.Equal("400@101@", saved.Query);
