@@ -144,7 +144,7 @@ namespace Windows
                 // Range has just been filled by filterRange with item 24 selected, so Range.Text
                 // parses to the hour interval. Unlike the handlers, the whole day 00:00–23:59:59
                 // is used here, not the TimePicker values.
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Int32.Parse(Range.Text), new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Int32.Parse(Range.Text), new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             FilterCollection();
             DGnoAnswer.ItemsSource = this.DataGridCollection;
@@ -313,11 +313,11 @@ namespace Windows
             // applied later, in Filter. The interval is the combo's index + 1, because item i
             // holds the value i + 1.
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedValue != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             // GetDefaultView returns a view for the new list, so the filter predicate has to be
             // attached again every time the list is replaced.
@@ -368,11 +368,11 @@ namespace Windows
         public void fromTime_TextChanged()
         {
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedItem != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = DataGridCollection;
@@ -743,7 +743,7 @@ namespace Windows
             }
             // Range.Text is the selected item's content, a number from 1 to 24, so Parse succeeds
             // once an item is selected.
-            centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(Global.response, Int32.Parse(Range.Text.ToString()), fromTime.Value == null ? new TimeSpan(0, 0, 0) : fromTime.Value.Value.TimeOfDay, ToTime.Value == null ? new TimeSpan(23, 59, 59) : ToTime.Value.Value.TimeOfDay);
+            centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(Global.response, Int32.Parse(Range.Text.ToString()), fromTime.Value == null ? new TimeSpan(0, 0, 0) : fromTime.Value.Value.TimeOfDay, ToTime.Value == null ? new TimeSpan(23, 59, 59) : ToTime.Value.Value.TimeOfDay);
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = this.DataGridCollection;
@@ -772,11 +772,11 @@ namespace Windows
         public void Range_Changed()
         {
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedItem != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = DataGridCollection;

@@ -20,7 +20,7 @@ namespace @global
         public int AvregeBillSec { get; set; }
 
         /// <summary>One row per day that had incoming calls, in date order.</summary>
-        public static List<MonthlyReportss> ConvertFromCallsToMonthlyReportsstring(List<ResponseTimeDetails> responce)
+        public static List<MonthlyReportss> ConvertFromResponseToMonthlyReports(List<ResponseTimeDetails> responce)
         {
             return responce.Where(x => x.InOut.StartsWith("נכנסת")).GroupBy(x => x.Date.Date).OrderBy(x => x.Key).Select(day =>
             {

@@ -37,7 +37,7 @@ namespace @global
         /// Groups the incoming calls whose time of day lies between fromTimeOfDay and toTimeOfDay by
         /// queue and by interval: intervals of intervalHours hours counted from midnight.
         /// </summary>
-        public static centralizedReportsss ConvertFromCalDitalesToResponse(List<ResponseTimeDetails> response, int intervalHours, TimeSpan fromTimeOfDay, TimeSpan toTimeOfDay)
+        public static centralizedReportsss ConvertFromResponseToCentralizedReports(List<ResponseTimeDetails> response, int intervalHours, TimeSpan fromTimeOfDay, TimeSpan toTimeOfDay)
         {
             centralizedReportsss rows = new centralizedReportsss();
             var groups = response.Where(x => x.InOut.StartsWith("נכנסת") && x.Date.TimeOfDay >= fromTimeOfDay && x.Date.TimeOfDay <= toTimeOfDay)

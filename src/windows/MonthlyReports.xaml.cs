@@ -172,7 +172,7 @@ namespace Windows.windows
                                  select x).ToList();
             }
 
-            this.days = MonthlyReportss.ConvertFromCallsToMonthlyReportsstring(this.responce);
+            this.days = MonthlyReportss.ConvertFromResponseToMonthlyReports(this.responce);
             dataGrid1.ItemsSource = this.days;
             sumAns = 0;
             sumNoAns = 0;

@@ -92,7 +92,7 @@ namespace DialQuadetro.Tests
             WriteDay(Day);
             List<ResponseTimeDetails> calls = Calls(Day);
 
-            centralizedReports row = centralizedReports.ConvertFromCalDitalesToResponse(calls, 24, TimeSpan.Zero, new TimeSpan(23, 59, 59)).Single();
+            centralizedReports row = centralizedReports.ConvertFromResponseToCentralizedReports(calls, 24, TimeSpan.Zero, new TimeSpan(23, 59, 59)).Single();
             Assert.Equal(Day, row.Date);
             Assert.Equal("מכירות", row.Que.Name);
             Assert.Equal("101,102,103", row.Exts);
@@ -102,10 +102,10 @@ namespace DialQuadetro.Tests
             Assert.Equal(75, row.SumBilSec);
             Assert.Equal(75, row.AvrageBilSec);
 
-            centralizedReportsss hourly = centralizedReports.ConvertFromCalDitalesToResponse(calls, 1, TimeSpan.Zero, new TimeSpan(23, 59, 59));
+            centralizedReportsss hourly = centralizedReports.ConvertFromResponseToCentralizedReports(calls, 1, TimeSpan.Zero, new TimeSpan(23, 59, 59));
             Assert.Equal(new[] { Day.AddHours(9), Day.AddHours(10) }, hourly.Select(x => x.Date));
             Assert.Equal(new[] { "101,102", "103" }, hourly.Select(x => x.Exts));
-            centralizedReportsss late = centralizedReports.ConvertFromCalDitalesToResponse(calls, 4, new TimeSpan(9, 30, 0), new TimeSpan(23, 59, 59));
+            centralizedReportsss late = centralizedReports.ConvertFromResponseToCentralizedReports(calls, 4, new TimeSpan(9, 30, 0), new TimeSpan(23, 59, 59));
             Assert.Equal(Day.AddHours(8), late.Single().Date);
             Assert.Equal(1, late.Single().CalNotanswer);
         }
@@ -119,7 +119,7 @@ namespace DialQuadetro.Tests
             List<ResponseTimeDetails> calls = Calls(Day);
             calls.AddRange(Calls(Day.AddDays(1)));
 
-            List<MonthlyReportss> days = MonthlyReportss.ConvertFromCallsToMonthlyReportsstring(calls);
+            List<MonthlyReportss> days = MonthlyReportss.ConvertFromResponseToMonthlyReports(calls);
             Assert.Equal(new[] { 5, 6 }, days.Select(x => x.Day));
             Assert.Equal(new[] { 1, 1 }, days.Select(x => x.AvregeAns));
             Assert.Equal(new[] { 1, 0 }, days.Select(x => x.AvregeNoAns));
