@@ -48,38 +48,7 @@ namespace Windows
 
         List<ResponseTimeDetails> response;
 
-        private PropertyChangedEventHandler propertyChangedHandler;
-        /// <summary>
-        /// The add and remove accessors swap the delegate with CompareExchange, retrying until no
-        /// other thread changed it in between, so subscribing from several threads loses no
-        /// handler.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler h = propertyChangedHandler;
-                PropertyChangedEventHandler i;
-                do
-                {
-                    i = h;
-                    PropertyChangedEventHandler j = (PropertyChangedEventHandler)Delegate.Combine(i, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, j, i);
-                    
-                } while (h != i);
-            }
-            remove
-            {
-                PropertyChangedEventHandler h = propertyChangedHandler;
-                PropertyChangedEventHandler i;
-                do
-                {
-                    i = h;
-                    PropertyChangedEventHandler j = (PropertyChangedEventHandler)Delegate.Remove(i, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, j, i);
-                } while (h != i);
-            }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
         public ICollectionView _dataGridCollection;
 
         public ICollectionView DataGridCollection
@@ -96,9 +65,9 @@ namespace Windows
         }
         private void NotifyPropertyChanged(string property)
         {
-            if (propertyChangedHandler != null)
+            if (PropertyChanged != null)
             {
-                propertyChangedHandler(this, new PropertyChangedEventArgs(property));
+                PropertyChanged(this, new PropertyChangedEventArgs(property));
             }
 
 
