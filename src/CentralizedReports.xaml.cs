@@ -40,7 +40,7 @@ namespace Windows
         int iSumBilSec;
         int iSumCalssAnswer;
         int iAvargeBilSec;
-        int num;
+        int rowCount;
 
         public Microsoft.Office.Interop.Excel._Workbook oWB;
 
@@ -125,9 +125,9 @@ namespace Windows
             var d = new Dictionary<string, object>();
             users = User.ConvertFromTblToque(Global.df.GetExtension());
             users = users.OrderBy(x => Int32.Parse(x.Extension)).ToList();
-            foreach (var item2 in users)
+            foreach (var user in users)
             {
-                d.Add(item2.Extension, item2.Name);
+                d.Add(user.Extension, user.Name);
             }
             Extnshions.AllSelected="כל השלוחות";
             Extnshions.ItemsSource = d;
@@ -192,7 +192,7 @@ namespace Windows
             iAvgWhait = 0;
             iSumWhait = 0;
             iSumBilSec = 0;
-            num = 0;
+            rowCount = 0;
             iAvargeBilSec = 0;
             iSumCalssAnswer = 0;
             // The average fields are summed per row and then divided by the row count. This
@@ -211,17 +211,17 @@ namespace Windows
                     iSumWhait += item.Duration;
                     iSumBilSec += item.SumBilSec;
                     iAvargeBilSec += item.AvrageBilSec;
-                    num++;
+                    rowCount++;
                 }
             }
             SumCalTil1Minit.Text = iSumCalTil1Minit.ToString(); SumCalTil2Minit.Text = iSumCalTil2Minit.ToString(); SumCalMor3Minit.Text = iSumCalMor3Minit.ToString();
             SumCalNotAnswer.Text = iSumCalNotAnswer.ToString();
-            // num is zero when no row passes the filter, and the footer then shows "0" instead of
+            // rowCount is zero when no row passes the filter, and the footer then shows "0" instead of
             // dividing by zero.
-            AvgWhait.Text = num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0";
+            AvgWhait.Text = rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0";
             // Integer division truncates here, while the waiting average above is rounded.
             // Example: 7/2 gives 3.
-            AvrageBilSec.Text = num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0";
+            AvrageBilSec.Text = rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0";
             SumCalAnswer.Text = iSumCalssAnswer.ToString();
             SumWhait.Text = Actions.Convert(iSumWhait);
             SumBilSec.Text = Actions.Convert(iSumBilSec);
@@ -233,12 +233,12 @@ namespace Windows
                 // The lock covers loading one day's calls and appending them to response. It keeps
                 // response and usedDate consistent if getData is entered from more than one
                 // thread.
-                List<CallDetails> c = CallDetails.ConvertFromTblToCall(Global.df.GetZmantguva(dateTime));
+                List<CallDetails> legs = CallDetails.ConvertFromTblToCall(Global.df.GetZmantguva(dateTime));
                 // A date is recorded as loaded before its rows are added, so
                 // fromDate_SelectedDateChanged never queries the same day twice.
                 usedDate.Add(dateTime);
                 ques = Que.ConvertFromTblToque(Global.df.Getques());
-                response.AddRange(ResponseTimeDetails.ConvertFromCallDetailsToResponse(c, ques));
+                response.AddRange(ResponseTimeDetails.ConvertFromCallDetailsToResponse(legs, ques));
                 // The list is re-sorted by date after every append, and the sorted list is
                 // published to Global.response.
                 response = response.OrderBy(x => x.Date).ToList();
@@ -500,16 +500,16 @@ namespace Windows
             ws.Cells(Column(d) + i2).Value = iSumCalTil1Minit.ToString(); ws.Cells(Column(d + 1) + i2).Value = iSumCalTil2Minit.ToString(); ws.Cells(Column(d + 2) + i2).Value = iSumCalMor3Minit.ToString();
             ws.Cells(Column(d + 3) + i2).Value = iSumCalssAnswer.ToString();
             ws.Cells(Column(d + 4) + i2).Value = iSumCalNotAnswer.ToString();
-            ws.Cells(Column(d + 5) + i2).Value = (num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0");
+            ws.Cells(Column(d + 5) + i2).Value = (rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0");
             if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
             {
                 ws.Cells(Column(d + 6) + i2).Value = Actions.Convert(iSumWhait);
                 ws.Cells(Column(d + 7) + i2).Value = Actions.Convert(iSumBilSec);
-                ws.Cells(Column(d + 8) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                ws.Cells(Column(d + 8) + i2).Value = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
             }
             else
             {
-                ws.Cells(Column(d + 6) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                ws.Cells(Column(d + 6) + i2).Value = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
                 ws.Cells(Column(1) + i2 + ":" + Column(d + 6) + i2).Style.Fill.BackgroundColor = XLColor.AliceBlue;
             }
             // The border and bold fill mark the answered-total column, from the header down to the
@@ -640,16 +640,16 @@ namespace Windows
             oSheet.Cells[i2, d] = iSumCalTil1Minit.ToString(); oSheet.Cells[i2, d + 1] = iSumCalTil2Minit.ToString(); oSheet.Cells[i2, d+ 2] = iSumCalMor3Minit.ToString();
             oSheet.Cells[i2, d+ 3] = iSumCalssAnswer.ToString();
             oSheet.Cells[i2, d+ 4] = iSumCalNotAnswer.ToString();
-            oSheet.Cells[i2, d + 5] = (num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0");
+            oSheet.Cells[i2, d + 5] = (rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0");
             if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
             {
                 oSheet.Cells[i2, d + 6] = Actions.Convert(iSumWhait);
                 oSheet.Cells[i2, d + 7] = Actions.Convert(iSumBilSec);
-                oSheet.Cells[i2, d + 8] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                oSheet.Cells[i2, d + 8] = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
             }
             else
             {
-                oSheet.Cells[i2, d + 6] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                oSheet.Cells[i2, d + 6] = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
                 oSheet.Range[oSheet.Cells[i2, 1], oSheet.Cells[i2, d + 6]].Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.AliceBlue);
             }
             oSheet.Range[oSheet.Cells[1, d + 3], oSheet.Cells[i2, d + 3]].Borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
