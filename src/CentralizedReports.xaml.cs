@@ -362,8 +362,7 @@ namespace Windows
              
             if (saveFileDialog.ShowDialog() == true)
             {
-                string excelfiledestination = saveFileDialog.FileName;
-               export_datagridview_to_excel_closedXml(excelfiledestination);
+               export_datagridview_to_excel_closedXml(saveFileDialog.FileName);
             }
         }
 
@@ -371,8 +370,7 @@ namespace Windows
         {
             // Maps 1 to "A", 2 to "B" and so on, by adding 64 to the code point. This is only
             // valid for 1 to 26; the code here uses at most 14, which is "N".
-            var @char = (char)(value + 64);
-            return @char.ToString();
+            return ((char)(value + 64)).ToString();
         }
         public void export_datagridview_to_excel_closedXml(string excel_file)
         {

@@ -271,7 +271,6 @@ namespace Windows
             try
             {
                 int columnCount = 0;
-                string tempOne = Column(1);
                 worksheet.Cell(Column(++columnCount) + 1).Value = "נכנסות/יוצאות";
                 worksheet.Cell(Column(++columnCount) + 1).Value = "מס' מתקשר";
                 worksheet.Cell(Column(++columnCount) + 1).Value = "שם מתקשר";

@@ -403,8 +403,6 @@ namespace Windows
 
                             if (Global.usedDateForCalender.Where(x => x.Date == date.Date).Count() < 1)
                             {
-                                string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-
                                 if (Global.splesh == null)
                                 {
                                     Global.splesh = new @global.SplashScreen();
