@@ -131,15 +131,15 @@ namespace Windows
         {
             try
             {
-                Microsoft.Win32.SaveFileDialog openFileDialog = new Microsoft.Win32.SaveFileDialog();
-                openFileDialog.FileName = "";
-                openFileDialog.DefaultExt = "."; // Required file extension 
-                openFileDialog.Filter = "Excel files (*.xlsx)|*.xlsx"; // Optional file extensions
+                Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+                saveFileDialog.FileName = "";
+                saveFileDialog.DefaultExt = "."; // Required file extension 
+                saveFileDialog.Filter = "Excel files (*.xlsx)|*.xlsx"; // Optional file extensions
 
                 // Process save file dialog box results 
-                if (openFileDialog.ShowDialog() == true)
+                if (saveFileDialog.ShowDialog() == true)
                 {
-                    string filename = openFileDialog.FileName;
+                    string filename = saveFileDialog.FileName;
                     export_datagridview_to_excel_closedXml(filename);
                 }
             }
