@@ -136,16 +136,16 @@ namespace Windows
         {
             try
             {
-                CallDetails claimReportSource = obj as CallDetails;
+                CallDetails row = obj as CallDetails;
 
-                if (claimReportSource != null)
+                if (row != null)
                 {
                     // Comparing against a null SelectedDate yields false in C#, so with either
                     // picker cleared no row is shown.
-                    return claimReportSource.InOut.Contains(Inout)
-                        && claimReportSource.Answer.Contains(Answer)
-                        && claimReportSource.Date.Date >= fromDate.SelectedDate?.Date
-                        && claimReportSource.Date.Date <= TilDate.SelectedDate;
+                    return row.InOut.Contains(Inout)
+                        && row.Answer.Contains(Answer)
+                        && row.Date.Date >= fromDate.SelectedDate?.Date
+                        && row.Date.Date <= TilDate.SelectedDate;
                 }
             }
             catch (Exception)
@@ -241,13 +241,13 @@ namespace Windows
         {
             if (callDetails != null)
             {
-                List<CallDetails> b = new List<CallDetails>();
+                List<CallDetails> calls = new List<CallDetails>();
                 // A fresh record carrying only the file name and date is passed, so the download
                 // window receives no other fields of the call.
-                b.Add(new CallDetails());
-                b.Last().Recordingfile = callDetails.Recordingfile;
-                b.Last().Date = callDetails.Date;
-                Record record = new Record(null, b);
+                calls.Add(new CallDetails());
+                calls.Last().Recordingfile = callDetails.Recordingfile;
+                calls.Last().Date = callDetails.Date;
+                Record record = new Record(null, calls);
                 record.Show();
             }
         }
@@ -283,7 +283,7 @@ namespace Windows
                     {
                         // The local name lowercases a ".WAV" extension and strips asterisks, and
                         // must match the name the download writes.
-                        Uri aaa = new Uri(targetDownloadPath + @"\" + callDetails.Recordingfile.Replace(".WAV", ".wav").Replace("*", "").ToString());
+                        Uri recordingUri = new Uri(targetDownloadPath + @"\" + callDetails.Recordingfile.Replace(".WAV", ".wav").Replace("*", "").ToString());
 
                         ucMediaPlayer.Visibility = Visibility.Visible;
                         ucMediaPlayer.btnMediaItems_Clicked(targetDownloadPath + @"\" + callDetails.Recordingfile.Replace(".WAV", ".wav").Replace("*", "").ToString()); ;
@@ -308,17 +308,17 @@ namespace Windows
         {
             try
             {
-                List<CallDetails> b = new List<CallDetails>();
-                CallDetails h;
+                List<CallDetails> calls = new List<CallDetails>();
+                CallDetails row;
 
                 foreach (var item in DGnoAnswer.SelectedItems)
                 {
-                    h = item as CallDetails;
-                    if (h.Recordingfile != "")
-                        b.Add(h);
+                    row = item as CallDetails;
+                    if (row.Recordingfile != "")
+                        calls.Add(row);
                 }
 
-                Record record = new Record(null, b);
+                Record record = new Record(null, calls);
                 record.Show();
             }
             catch (Exception ex)
@@ -345,8 +345,8 @@ namespace Windows
             {
                 if (callDetails != null)
                 {
-                    ExtensionDialer.MainWindow b = new ExtensionDialer.MainWindow(callDetails.Number);
-                    b.bt_Click(sender, e);
+                    ExtensionDialer.MainWindow dialer = new ExtensionDialer.MainWindow(callDetails.Number);
+                    dialer.bt_Click(sender, e);
                 }
 
             }
@@ -365,11 +365,11 @@ namespace Windows
             {
                 if (callDetails != null)
                 {
-                    SendSms aa = new SendSms(callDetails.Number);
+                    SendSms sendSms = new SendSms(callDetails.Number);
                     // Row 4 of the hosting page's grid; this window is closed afterwards so the
                     // SMS control replaces it in the page.
-                    Grid.SetRow(aa, 4);
-                    Page.myGrid.Children.Add(aa);
+                    Grid.SetRow(sendSms, 4);
+                    Page.myGrid.Children.Add(sendSms);
                     this.Close();
                 }
             }
