@@ -194,10 +194,10 @@ namespace Windows
                 }
                 else//שלח כעת
                 {
-                    PageSwitcher obj = (Window.GetWindow(control) as PageSwitcher);
+                    PageSwitcher pageSwitcher = (Window.GetWindow(control) as PageSwitcher);
                     // Only rows whose Select box is ticked are sent. The flags are cleared afterwards
                     // so the next send starts with nothing ticked.
-                    obj.saveExelAndSendMail(Global.distributingReports.Where((x) => x.Select == true).ToList(), true);
+                    pageSwitcher.saveExelAndSendMail(Global.distributingReports.Where((x) => x.Select == true).ToList(), true);
                     Global.distributingReports.ForEach((x) => x.Select = false);
                     Update.Visibility = Visibility.Hidden;
                 }
@@ -252,24 +252,24 @@ namespace Windows
             {
                 DateTime dtfrom = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
                 DateTime dtto = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59);
-                PageSwitcher obj = (Window.GetWindow(control) as PageSwitcher);
+                PageSwitcher pageSwitcher = (Window.GetWindow(control) as PageSwitcher);
                 // KindOfFilter 0 or 2 opens a CentralizedReports window, 3 opens a MonthlyReports
                 // window, and any other value opens a Response window. If createTeport returns a
                 // different type, the as-cast gives null and Show throws, which the catch below
                 // reports.
                 if (selectedreportp.FilterReport.KindOfFilter == 2 | selectedreportp.FilterReport.KindOfFilter == 0)
                 {
-                    CentralizedReports cn = obj.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as CentralizedReports;
+                    CentralizedReports cn = pageSwitcher.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as CentralizedReports;
                     cn.Show();
                 }
                 else if (selectedreportp.FilterReport.KindOfFilter == 3)
                 {
-                    MonthlyReports cn = obj.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as MonthlyReports;
+                    MonthlyReports cn = pageSwitcher.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as MonthlyReports;
                     cn.Show();
                 }
                 else
                 {
-                    Response cn = obj.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as Response;
+                    Response cn = pageSwitcher.createTeport(selectedreportp.FilterReport, dtfrom, dtto, null) as Response;
                     cn.Show();
                 }
             }
