@@ -183,7 +183,7 @@ namespace Windows
                 else if ((string)Update.Content == "עדכן")
                 {
                     Global.df.updateDistributingReports(fromTime.Value.Value.ToString(), int.Parse((((ComboboxItem)Filters.SelectedItem).Value).ToString()), email_Txt.Text,
-                        (int)selectedreportp.Id, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
+                        selectedreportp.Id, frequency.SelectedIndex, active.SelectedIndex == 0 ? true : false);
                     Edit.Visibility = Visibility.Hidden;
                     Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
                     Global.distributingReports = DistributingReports.ConvertFromTblDistributingReports(Global.df.GetDistributingReports());
