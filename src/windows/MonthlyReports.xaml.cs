@@ -45,11 +45,11 @@ namespace Windows.windows
                            orderby x.Name.ToString() ascending
                            select x).ToList();
 
-            foreach (var list in Global.ques)
+            foreach (var que in Global.ques)
             {
                 try
                 {
-                    dic.Add(list.Name, list.Number);
+                    dic.Add(que.Name, que.Number);
                 }
                 catch
                 {
@@ -71,9 +71,9 @@ namespace Windows.windows
                             orderby int.Parse(x.Extension.ToString()) ascending
                             select x).ToList();
 
-            foreach (var list in Global.users)
+            foreach (var user in Global.users)
             {
-                dic.Add(list.Extension, list.Name);
+                dic.Add(user.Extension, user.Name);
             }
 
             exts.AllSelected = "כל השלוחות";
