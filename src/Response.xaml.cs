@@ -768,10 +768,10 @@ namespace Windows
 
             if (SelectedResponse != null)
             {
-                List<ResponseTimeDetails> temp = new List<ResponseTimeDetails>();
-                temp.Add(SelectedResponse);
+                List<ResponseTimeDetails> calls = new List<ResponseTimeDetails>();
+                calls.Add(SelectedResponse);
 
-                Record record = new Record(temp, null);
+                Record record = new Record(calls, null);
                 record.Show();
             }
         }
@@ -837,18 +837,18 @@ namespace Windows
         {
             try
             {
-                List<ResponseTimeDetails> temp = new List<ResponseTimeDetails>();
+                List<ResponseTimeDetails> calls = new List<ResponseTimeDetails>();
                 foreach (var item in DGnoAnswer.SelectedItems)
                 {
-                    ResponseTimeDetails it = item as ResponseTimeDetails;
+                    ResponseTimeDetails call = item as ResponseTimeDetails;
                     // Rows with an empty recording name are left out of the batch download. A null
                     // name is not filtered here.
-                    if (it.Recordingfile != "")
+                    if (call.Recordingfile != "")
                     {
-                        temp.Add(it);
+                        calls.Add(call);
                     }
                 }
-                Record record = new Record(temp, null);
+                Record record = new Record(calls, null);
                 record.Show();
             }
             catch (Exception ex)
