@@ -139,8 +139,7 @@ namespace Windows
                 // Process save file dialog box results 
                 if (saveFileDialog.ShowDialog() == true)
                 {
-                    string filename = saveFileDialog.FileName;
-                    export_datagridview_to_excel_closedXml(filename);
+                    export_datagridview_to_excel_closedXml(saveFileDialog.FileName);
                 }
             }
             catch (Exception ex)
