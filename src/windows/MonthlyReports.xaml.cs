@@ -319,17 +319,17 @@ namespace Windows.windows
                 {
 
 
-                    CentralizedReports c;
-                    FilterReport m = new FilterReport();
-                    m.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
+                    CentralizedReports centralizedReport;
+                    FilterReport reportFilter = new FilterReport();
+                    reportFilter.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
                     // The query holds today's date range, while the actual range comes from
                     // fromDate and Todate.
-                    m.KindOfFilter = 2;
-                    c = pag.createTeport(m, fromDate, Todate, null) as CentralizedReports;
+                    reportFilter.KindOfFilter = 2;
+                    centralizedReport = pag.createTeport(reportFilter, fromDate, Todate, null) as CentralizedReports;
                     // Groups the centralized report rows by hour of day, in ascending order. Each
                     // group gives a mean total of calls (answered plus not answered) and a mean
                     // wait figure.
-                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
+                    var avreges = from Respons in centralizedReport.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
                     int hourRow = count + 2;
                     oSheet.Cells[hourRow, 1] = "טווח שעות";
                     oSheet.Cells[hourRow, 2] = "כמות השיחות לשעה-ממוצע חודשי";
@@ -498,14 +498,14 @@ namespace Windows.windows
                 {
 
 
-                    CentralizedReports c;
-                    FilterReport m = new FilterReport();
-                    m.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
-                    m.KindOfFilter = 2;
+                    CentralizedReports centralizedReport;
+                    FilterReport reportFilter = new FilterReport();
+                    reportFilter.Query = "@" + System.DateTime.Now.ToString("dd/MM/yyyy 00:00:00") + "@" + System.DateTime.Now.ToString("dd/MM/yyyy 23:59:59") + "@@@1";
+                    reportFilter.KindOfFilter = 2;
                     // Unlike the interop export, this passes the already filtered responses, so
                     // the hourly section follows the user's filters.
-                    c = pag.createTeport(m, fromDate, Todate, this.responce) as CentralizedReports;
-                    var avreges = from Respons in c.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
+                    centralizedReport = pag.createTeport(reportFilter, fromDate, Todate, this.responce) as CentralizedReports;
+                    var avreges = from Respons in centralizedReport.centralizedReportss orderby Respons.Date.Hour ascending group Respons by new { Respons.Date.Hour } into responces select new { hour = responces.Key.Hour, sumCall = responces.Average(x => x.SumAnswerdCall + x.CalNotanswer), sumWhait = responces.Average(x => x.AvragedircshonTilAns) };
                     int hourRow = count + 2;
                     excel.Cell(hourRow, 1).Value = "טווח שעות";
                     excel.Cell(hourRow, 2).Value = "כמות השיחות לשעה-ממוצע חודשי";
