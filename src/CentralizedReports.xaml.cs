@@ -40,7 +40,7 @@ namespace Windows
         int iSumBilSec;
         int iSumCalssAnswer;
         int iAvargeBilSec;
-        int num;
+        int rowCount;
 
         public Microsoft.Office.Interop.Excel._Workbook oWB;
 
@@ -48,38 +48,7 @@ namespace Windows
 
         List<ResponseTimeDetails> response;
 
-        private PropertyChangedEventHandler propertyChangedHandler;
-        /// <summary>
-        /// The add and remove accessors swap the delegate with CompareExchange, retrying until no
-        /// other thread changed it in between, so subscribing from several threads loses no
-        /// handler.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler h = propertyChangedHandler;
-                PropertyChangedEventHandler i;
-                do
-                {
-                    i = h;
-                    PropertyChangedEventHandler j = (PropertyChangedEventHandler)Delegate.Combine(i, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, j, i);
-                    
-                } while (h != i);
-            }
-            remove
-            {
-                PropertyChangedEventHandler h = propertyChangedHandler;
-                PropertyChangedEventHandler i;
-                do
-                {
-                    i = h;
-                    PropertyChangedEventHandler j = (PropertyChangedEventHandler)Delegate.Remove(i, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref propertyChangedHandler, j, i);
-                } while (h != i);
-            }
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
         public ICollectionView _dataGridCollection;
 
         public ICollectionView DataGridCollection
@@ -96,9 +65,9 @@ namespace Windows
         }
         private void NotifyPropertyChanged(string property)
         {
-            if (propertyChangedHandler != null)
+            if (PropertyChanged != null)
             {
-                propertyChangedHandler(this, new PropertyChangedEventArgs(property));
+                PropertyChanged(this, new PropertyChangedEventArgs(property));
             }
 
 
@@ -144,7 +113,7 @@ namespace Windows
                 // Range has just been filled by filterRange with item 24 selected, so Range.Text
                 // parses to the hour interval. Unlike the handlers, the whole day 00:00–23:59:59
                 // is used here, not the TimePicker values.
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Int32.Parse(Range.Text), new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Int32.Parse(Range.Text), new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             FilterCollection();
             DGnoAnswer.ItemsSource = this.DataGridCollection;
@@ -156,9 +125,9 @@ namespace Windows
             var d = new Dictionary<string, object>();
             users = User.ConvertFromTblToUser(Global.df.GetExtension());
             users = users.OrderBy(x => Int32.Parse(x.Extension)).ToList();
-            foreach (var item2 in users)
+            foreach (var user in users)
             {
-                d.Add(item2.Extension, item2.Name);
+                d.Add(user.Extension, user.Name);
             }
             Extnshions.AllSelected="כל השלוחות";
             Extnshions.ItemsSource = d;
@@ -223,7 +192,7 @@ namespace Windows
             iAvgWhait = 0;
             iSumWhait = 0;
             iSumBilSec = 0;
-            num = 0;
+            rowCount = 0;
             iAvargeBilSec = 0;
             iSumCalssAnswer = 0;
             // The average fields are summed per row and then divided by the row count. This
@@ -242,17 +211,17 @@ namespace Windows
                     iSumWhait += item.Duration;
                     iSumBilSec += item.SumBilSec;
                     iAvargeBilSec += item.AvrageBilSec;
-                    num++;
+                    rowCount++;
                 }
             }
             SumCalTil1Minit.Text = iSumCalTil1Minit.ToString(); SumCalTil2Minit.Text = iSumCalTil2Minit.ToString(); SumCalMor3Minit.Text = iSumCalMor3Minit.ToString();
             SumCalNotAnswer.Text = iSumCalNotAnswer.ToString();
-            // num is zero when no row passes the filter, and the footer then shows "0" instead of
+            // rowCount is zero when no row passes the filter, and the footer then shows "0" instead of
             // dividing by zero.
-            AvgWhait.Text = num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0";
+            AvgWhait.Text = rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0";
             // Integer division truncates here, while the waiting average above is rounded.
             // Example: 7/2 gives 3.
-            AvrageBilSec.Text = num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0";
+            AvrageBilSec.Text = rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0";
             SumCalAnswer.Text = iSumCalssAnswer.ToString();
             SumWhait.Text = Actions.Convert(iSumWhait);
             SumBilSec.Text = Actions.Convert(iSumBilSec);
@@ -264,12 +233,12 @@ namespace Windows
                 // The lock covers loading one day's calls and appending them to response. It keeps
                 // response and usedDate consistent if getData is entered from more than one
                 // thread.
-                List<CallDetails> c = CallDetails.ConvertFromTblToCall(Global.df.GetZmantguva(dateTime));
+                List<CallDetails> legs = CallDetails.ConvertFromTblToCall(Global.df.GetZmantguva(dateTime));
                 // A date is recorded as loaded before its rows are added, so
                 // fromDate_SelectedDateChanged never queries the same day twice.
                 usedDate.Add(dateTime);
                 ques = Que.ConvertFromTblToque(Global.df.Getques());
-                response.AddRange(ResponseTimeDetails.ConvertFromCallDetailsToResponse(c, ques));
+                response.AddRange(ResponseTimeDetails.ConvertFromCallDetailsToResponse(legs, ques));
                 // The list is re-sorted by date after every append, and the sorted list is
                 // published to Global.response.
                 response = response.OrderBy(x => x.Date).ToList();
@@ -313,11 +282,11 @@ namespace Windows
             // applied later, in Filter. The interval is the combo's index + 1, because item i
             // holds the value i + 1.
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedValue != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             // GetDefaultView returns a view for the new list, so the filter predicate has to be
             // attached again every time the list is replaced.
@@ -368,11 +337,11 @@ namespace Windows
         public void fromTime_TextChanged()
         {
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedItem != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = DataGridCollection;
@@ -393,8 +362,7 @@ namespace Windows
              
             if (saveFileDialog.ShowDialog() == true)
             {
-                string excelfiledestination = saveFileDialog.FileName;
-               export_datagridview_to_excel_closedXml(excelfiledestination);
+               export_datagridview_to_excel_closedXml(saveFileDialog.FileName);
             }
         }
 
@@ -402,8 +370,7 @@ namespace Windows
         {
             // Maps 1 to "A", 2 to "B" and so on, by adding 64 to the code point. This is only
             // valid for 1 to 26; the code here uses at most 14, which is "N".
-            var @char = (char)(value + 64);
-            return @char.ToString();
+            return ((char)(value + 64)).ToString();
         }
         public void export_datagridview_to_excel_closedXml(string excel_file)
         {
@@ -531,16 +498,16 @@ namespace Windows
             ws.Cells(Column(d) + i2).Value = iSumCalTil1Minit.ToString(); ws.Cells(Column(d + 1) + i2).Value = iSumCalTil2Minit.ToString(); ws.Cells(Column(d + 2) + i2).Value = iSumCalMor3Minit.ToString();
             ws.Cells(Column(d + 3) + i2).Value = iSumCalssAnswer.ToString();
             ws.Cells(Column(d + 4) + i2).Value = iSumCalNotAnswer.ToString();
-            ws.Cells(Column(d + 5) + i2).Value = (num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0");
+            ws.Cells(Column(d + 5) + i2).Value = (rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0");
             if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
             {
                 ws.Cells(Column(d + 6) + i2).Value = Actions.Convert(iSumWhait);
                 ws.Cells(Column(d + 7) + i2).Value = Actions.Convert(iSumBilSec);
-                ws.Cells(Column(d + 8) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                ws.Cells(Column(d + 8) + i2).Value = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
             }
             else
             {
-                ws.Cells(Column(d + 6) + i2).Value = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                ws.Cells(Column(d + 6) + i2).Value = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
                 ws.Cells(Column(1) + i2 + ":" + Column(d + 6) + i2).Style.Fill.BackgroundColor = XLColor.AliceBlue;
             }
             // The border and bold fill mark the answered-total column, from the header down to the
@@ -671,16 +638,16 @@ namespace Windows
             oSheet.Cells[i2, d] = iSumCalTil1Minit.ToString(); oSheet.Cells[i2, d + 1] = iSumCalTil2Minit.ToString(); oSheet.Cells[i2, d+ 2] = iSumCalMor3Minit.ToString();
             oSheet.Cells[i2, d+ 3] = iSumCalssAnswer.ToString();
             oSheet.Cells[i2, d+ 4] = iSumCalNotAnswer.ToString();
-            oSheet.Cells[i2, d + 5] = (num != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / num)) : "0");
+            oSheet.Cells[i2, d + 5] = (rowCount != 0 ? Actions.Convert((int)Math.Round(iAvgWhait / rowCount)) : "0");
             if (!Global.currentPrivilege.Visual_Page.Contains("Zaldarex"))
             {
                 oSheet.Cells[i2, d + 6] = Actions.Convert(iSumWhait);
                 oSheet.Cells[i2, d + 7] = Actions.Convert(iSumBilSec);
-                oSheet.Cells[i2, d + 8] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                oSheet.Cells[i2, d + 8] = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
             }
             else
             {
-                oSheet.Cells[i2, d + 6] = (num != 0 ? Actions.Convert(iAvargeBilSec / num) : "0");
+                oSheet.Cells[i2, d + 6] = (rowCount != 0 ? Actions.Convert(iAvargeBilSec / rowCount) : "0");
                 oSheet.Range[oSheet.Cells[i2, 1], oSheet.Cells[i2, d + 6]].Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.AliceBlue);
             }
             oSheet.Range[oSheet.Cells[1, d + 3], oSheet.Cells[i2, d + 3]].Borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
@@ -743,7 +710,7 @@ namespace Windows
             }
             // Range.Text is the selected item's content, a number from 1 to 24, so Parse succeeds
             // once an item is selected.
-            centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(Global.response, Int32.Parse(Range.Text.ToString()), fromTime.Value == null ? new TimeSpan(0, 0, 0) : fromTime.Value.Value.TimeOfDay, ToTime.Value == null ? new TimeSpan(23, 59, 59) : ToTime.Value.Value.TimeOfDay);
+            centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(Global.response, Int32.Parse(Range.Text.ToString()), fromTime.Value == null ? new TimeSpan(0, 0, 0) : fromTime.Value.Value.TimeOfDay, ToTime.Value == null ? new TimeSpan(23, 59, 59) : ToTime.Value.Value.TimeOfDay);
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = this.DataGridCollection;
@@ -772,11 +739,11 @@ namespace Windows
         public void Range_Changed()
         {
             if (fromTime.Value != null && ToTime.Value != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, fromTime.Value.Value.TimeOfDay, ToTime.Value.Value.TimeOfDay);
             else if (Range.SelectedItem != null)
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, Range.SelectedIndex + 1, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             else
-                centralizedReportss = centralizedReports.ConvertFromCalDitalesToResponse(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
+                centralizedReportss = centralizedReports.ConvertFromResponseToCentralizedReports(response, 24, new TimeSpan(0, 0, 0), new TimeSpan(23, 59, 59));
             DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(centralizedReportss);
             DataGridCollection.Filter = new Predicate<object>(Filter);
             DGnoAnswer.ItemsSource = DataGridCollection;

@@ -131,16 +131,15 @@ namespace Windows
         {
             try
             {
-                Microsoft.Win32.SaveFileDialog openFileDialog = new Microsoft.Win32.SaveFileDialog();
-                openFileDialog.FileName = "";
-                openFileDialog.DefaultExt = "."; // Required file extension 
-                openFileDialog.Filter = "Excel files (*.xlsx)|*.xlsx"; // Optional file extensions
+                Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+                saveFileDialog.FileName = "";
+                saveFileDialog.DefaultExt = "."; // Required file extension 
+                saveFileDialog.Filter = "Excel files (*.xlsx)|*.xlsx"; // Optional file extensions
 
                 // Process save file dialog box results 
-                if (openFileDialog.ShowDialog() == true)
+                if (saveFileDialog.ShowDialog() == true)
                 {
-                    string filename = openFileDialog.FileName;
-                    export_datagridview_to_excel_closedXml(filename);
+                    export_datagridview_to_excel_closedXml(saveFileDialog.FileName);
                 }
             }
             catch (Exception ex)
@@ -271,7 +270,6 @@ namespace Windows
             try
             {
                 int columnCount = 0;
-                string tempOne = Column(1);
                 worksheet.Cell(Column(++columnCount) + 1).Value = "נכנסות/יוצאות";
                 worksheet.Cell(Column(++columnCount) + 1).Value = "מס' מתקשר";
                 worksheet.Cell(Column(++columnCount) + 1).Value = "שם מתקשר";
@@ -769,10 +767,10 @@ namespace Windows
 
             if (SelectedResponse != null)
             {
-                List<ResponseTimeDetails> temp = new List<ResponseTimeDetails>();
-                temp.Add(SelectedResponse);
+                List<ResponseTimeDetails> calls = new List<ResponseTimeDetails>();
+                calls.Add(SelectedResponse);
 
-                Record record = new Record(temp, null);
+                Record record = new Record(calls, null);
                 record.Show();
             }
         }
@@ -838,18 +836,18 @@ namespace Windows
         {
             try
             {
-                List<ResponseTimeDetails> temp = new List<ResponseTimeDetails>();
+                List<ResponseTimeDetails> calls = new List<ResponseTimeDetails>();
                 foreach (var item in DGnoAnswer.SelectedItems)
                 {
-                    ResponseTimeDetails it = item as ResponseTimeDetails;
+                    ResponseTimeDetails call = item as ResponseTimeDetails;
                     // Rows with an empty recording name are left out of the batch download. A null
                     // name is not filtered here.
-                    if (it.Recordingfile != "")
+                    if (call.Recordingfile != "")
                     {
-                        temp.Add(it);
+                        calls.Add(call);
                     }
                 }
-                Record record = new Record(temp, null);
+                Record record = new Record(calls, null);
                 record.Show();
             }
             catch (Exception ex)
