@@ -649,19 +649,19 @@ namespace Windows
 				// The Query is '@'-separated: filter, from time, to time, queues, extensions,
 				// and a 1-based range index. An empty time defaults to the whole day.
 				CentralizedReports CR = new CentralizedReports(responce);
-				List<string> test = filter.Query.Split('@').ToList();
+				List<string> fields = filter.Query.Split('@').ToList();
 
-				CR.filter1.EXFilter = test[0];
+				CR.filter1.EXFilter = fields[0];
 				if (responce == null)
 				{
 					CR.FromDate.SelectedDate = fromeDate;
 					CR.TilDate.SelectedDate = toDate;
 				}
-				CR.fromTime.Value = test[1] != "" ? DateTime.Parse((test[1] == null ? "" : test[1]).ToString()) : new DateTime(1993, 9, 13, 0, 0, 0);
-				CR.ToTime.Value = test[2] != "" ? DateTime.Parse((test[2] ?? "").ToString()) : new DateTime(1993, 9, 13, 23, 59, 59);
-				CR.Ques.Text = (test[3]);
-				CR.Extnshions.Text = (test[4]);
-				CR.Range.SelectedIndex = int.Parse(test[5]) - 1;
+				CR.fromTime.Value = fields[1] != "" ? DateTime.Parse((fields[1] == null ? "" : fields[1]).ToString()) : new DateTime(1993, 9, 13, 0, 0, 0);
+				CR.ToTime.Value = fields[2] != "" ? DateTime.Parse((fields[2] ?? "").ToString()) : new DateTime(1993, 9, 13, 23, 59, 59);
+				CR.Ques.Text = (fields[3]);
+				CR.Extnshions.Text = (fields[4]);
+				CR.Range.SelectedIndex = int.Parse(fields[5]) - 1;
 
 				// When response data is passed in, the date range comes from that data, so the
 				// date pickers and range handlers are left untouched.
@@ -676,10 +676,10 @@ namespace Windows
 			else if (filter.KindOfFilter == 3)
 			{
 				Windows.windows.MonthlyReports MR = new windows.MonthlyReports(this);
-				List<string> test = filter.Query.Split('@').ToList();
-				MR.ques.Text = test[0];
-				MR.exts.Text = test[1];
-				MR.src.Text = test[2];
+				List<string> fields = filter.Query.Split('@').ToList();
+				MR.ques.Text = fields[0];
+				MR.exts.Text = fields[1];
+				MR.src.Text = fields[2];
 				MR.CMYears.Text = fromeDate.Year.ToString();
 				MR.CMMounth.Text = fromeDate.Month.ToString();
 
@@ -690,29 +690,29 @@ namespace Windows
 				Response R = Response.GetResponseInstance();
 				// The Query is '@'-separated. Fields 4 and 9 are not read, and the 13th and 14th
 				// fields are optional.
-				List<string> test = filter.Query.Split('@').ToList();
-				R.Filter1.DId = test[0];
+				List<string> fields = filter.Query.Split('@').ToList();
+				R.Filter1.DId = fields[0];
 				R.Filter1.FromDate = fromeDate;
 				R.Filter1.TilDate = toDate;
 				R.FromDate.SelectedDate = fromeDate;
 				R.TilDate.SelectedDate = toDate;
-				R.Filter1.Dircshon = int.Parse((test[1]));
-				R.Filter1.EXFilter = test[2];
-				R.Filter1.EXNOFilter = test[3];
-				R.Filter1.STFilter = int.Parse((test[5]));
-				R.Filter1.Telephon = (test[6]);
-				R.Filter1.TfB = (test[7]);
-				R.Filter1.TfD = (test[8]);
-				R.Filter1.TTb = (test[10]);
-				R.Filter1.TTD = (test[11]);
+				R.Filter1.Dircshon = int.Parse((fields[1]));
+				R.Filter1.EXFilter = fields[2];
+				R.Filter1.EXNOFilter = fields[3];
+				R.Filter1.STFilter = int.Parse((fields[5]));
+				R.Filter1.Telephon = (fields[6]);
+				R.Filter1.TfB = (fields[7]);
+				R.Filter1.TfD = (fields[8]);
+				R.Filter1.TTb = (fields[10]);
+				R.Filter1.TTD = (fields[11]);
 
-				if (test.Count() > 12)
+				if (fields.Count() > 12)
 				{
-					R.Filter1.DIdIn = test[12];
+					R.Filter1.DIdIn = fields[12];
 				}
-				if (test.Count() > 13)
+				if (fields.Count() > 13)
 				{
-					R.Filter1.EXNameFilter = test[13];
+					R.Filter1.EXNameFilter = fields[13];
 				}
 
 				R.FilterCollection();
