@@ -18,7 +18,6 @@ namespace Windows {
 
             try
             {
-                string ppath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 // The window binds directly to the shared company details object, so edits change
                 // the global instance in place before anything is saved.
                 this.InitializeComponent();

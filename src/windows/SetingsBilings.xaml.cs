@@ -25,8 +25,6 @@ namespace Windows.windows
         {
             try
             {
-                string FilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-
                 InitializeComponent();
                 // The window binds straight to the shared global settings object, so edits change
                 // it in place before any save.
