@@ -715,6 +715,14 @@ namespace Windows
 					R.Filter1.EXNameFilter = fields[13];
 				}
 
+				// The window's own loads run on worker threads that wait for this one, so the period's
+				// calls are loaded here, as Update and Update_Click do, and the grid is bound to them.
+				Global.GetAllResponceForToday();
+				for (DateTime date = fromeDate; date.Date <= toDate; date = date.Date.AddDays(1))
+					Global.updateResponce(date);
+				R.DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(Global.response);
+				R.DataGridCollection.Filter = new Predicate<object>(R.Filter);
+				R.DGnoAnswer.ItemsSource = R.DataGridCollection;
 				R.FilterCollection();
 				return R;
 			}
