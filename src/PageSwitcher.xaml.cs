@@ -717,7 +717,9 @@ namespace Windows
 
 				// The window's own loads run on worker threads that wait for this one, so the period's
 				// calls are loaded here, as Update and Update_Click do, and the grid is bound to them.
-				Global.GetAllResponceForToday();
+				// Today is reloaded only when the period reaches it; the loop then skips it as loaded.
+				if (toDate >= DateTime.Today)
+					Global.GetAllResponceForToday();
 				for (DateTime date = fromeDate; date.Date <= toDate; date = date.Date.AddDays(1))
 					Global.updateResponce(date);
 				R.DataGridCollection = System.Windows.Data.CollectionViewSource.GetDefaultView(Global.response);
